@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace PatientMonitor.Tests
+{
+    public class InputTests : WorkingDirectory
+    {
+        [Fact]
+        public void LoadConfigurationReadsTheFileAndSaveConfigurationWritesItBack()
+        {
+            File.WriteAllLines("EKG.conf", new[] {
+                "lowerlimit=1",
+                "# a comment",
+                "--> New datachannel: Heart ",
+                "lowerlimit=40", "upperlimit=130", "audiofeedback=1", "visualfeedback=TRUE",
+                "graphinterval=7000", "graphresolution=20", "fillgraph=yes",
+                "graphcolor=" + Color.Lime.ToArgb(), "graphbackcolor=" + Color.Navy.ToArgb(),
+                "gridlines=true", "graphminimum=-5", "graphmaximum=120",
+                "graphmanualminimum=1", "graphmanualmaximum=0", "unknownkey=5", "a=b=c",
+                "--> New datachannel: Beats",
+                "lowerlimit=55" });
+
+            EKG loaded = new EKG();
+            foreach (EKG ekg in new[] { loaded, SavedAndLoadedAgain(loaded) })
+            {
+                Assert.Equal("Heart", ekg.GetDataChannelName(0));
+                Assert.Equal("Beats", ekg.GetDataChannelName(1));
+                AlarmSettings limits = ekg.AlarmLimits[0];
+                Assert.Equal(new[] { 40.0, 130.0 }, new[] { limits.LowerLimit, limits.UpperLimit });
+                Assert.True(limits.AudioFeedback && limits.VisualFeedback);
+                Assert.Equal(55, ekg.AlarmLimits[1].LowerLimit);
+                GraphViewProperties graph = ekg.GraphProperties[0];
+                Assert.Equal(new[] { 7000.0, 20.0, -5.0, 120.0 }, new[] { graph.IntervalLength, graph.Resolution, graph.Minimum, graph.Maximum });
+                Assert.Equal(new[] { false, true, true, false }, new[] { graph.FillGraph, graph.Gridlines, graph.ManualMinimum, graph.ManualMaximum });
+                Assert.Equal(Color.Lime.ToArgb(), graph.GraphColor.ToArgb());
+                Assert.Equal(Color.Navy.ToArgb(), graph.BackgroundColor.ToArgb());
+                // The second channel keeps the defaults of InitializeLists.
+                Assert.Equal(5000, ekg.GraphProperties[1].IntervalLength);
+            }
+        }
+
+        private static EKG SavedAndLoadedAgain(EKG ekg)
+        {
+            Call(ekg, "SaveConfiguration");
+            return new EKG();
+        }
+
+        [Fact]
+        public void PulseNeedsFiveBeatsAndWeighsTheLastFourIntervals()
+        {
+            Input[] inputs = { new EKG(), new Pulseoximeter() };
+            int[] pulseChannels = { (int)EKGChannel.Pulse, (int)PulseoxChannels.BPM };
+            for (int n = 0; n < inputs.Length; n++)
+            {
+                List<DataPoint> beats = History(inputs[n])[pulseChannels[n]];
+                for (int beat = 0; beat < 4; beat++)
+                {
+                    beats.Add(new DataPoint(1000.0 * beat));
+                    Assert.Equal(0, inputs[n].Read(pulseChannels[n]));
+                }
+                beats.Add(new DataPoint(4000));
+                Assert.Equal(60, inputs[n].Read(pulseChannels[n]));
+                // A faster heart: beats 500 ms apart from here on.
+                beats.Add(new DataPoint(4500));
+                Assert.Equal(77, inputs[n].Read(pulseChannels[n]));
+            }
+        }
+
+        [Fact]
+        public void ReadGivesZeroAfterThirtySecondsAndRaisesNoDataOncePerChange()
+        {
+            foreach (Input input in new Input[] { new Thermometer(), new EKG(), new Pulseoximeter() })
+            {
+                int events = 0;
+                input.NoData += delegate { events++; };
+                List<DataPoint> history = History(input)[0];
+
+                history.Add(new DataPoint(DateTime.Now.AddSeconds(-40), 37));
+                Assert.Equal(0, input.Read(0));
+                Assert.Equal(0, events);
+
+                history.Add(new DataPoint(37));
+                Assert.Equal(37, input.Read(0));
+                Assert.True(input.HasData(0));
+
+                history[1] = new DataPoint(DateTime.Now.AddSeconds(-31), 37);
+                Assert.Equal(0, input.Read(0));
+                Assert.Equal(0, input.Read(0));
+                Assert.Equal(1, events);
+                Assert.False(input.HasData(0));
+
+                history.Add(new DataPoint(36));
+                input.Read(0);
+                history.Add(new DataPoint(DateTime.Now.AddSeconds(-60), 36));
+                input.Read(0);
+                Assert.Equal(2, events);
+            }
+        }
+
+        [Fact]
+        public void GetHistoryAveragesBucketsNewestFirstInsideTheInterval()
+        {
+            Thermometer thermometer = new Thermometer();
+            thermometer.GraphProperties[0].IntervalLength = 1000;
+            thermometer.GraphProperties[0].Resolution = 100;
+            DateTime now = new DateTime(2026, 1, 1, 12, 0, 10);
+            List<DataPoint> history = History(thermometer)[0];
+            foreach (int[] reading in new[] { new[] { 1500, 99 }, new[] { 350, 70 }, new[] { 160, 50 }, new[] { 150, 30 }, new[] { 20, 20 }, new[] { 10, 10 } })
+            {
+                history.Add(new DataPoint(now.AddMilliseconds(-reading[0]), reading[1]));
+            }
+
+            List<DataPoint> buckets = thermometer.GetHistory(0, now);
+
+            // The bucket still open at the end of the interval (the reading of 70) is left out,
+            // and the reading 1.5 s old lies outside the interval.
+            Assert.Equal(new[] { 15.0, 40.0 }, buckets.ConvertAll(point => point.Value).ToArray());
+            Assert.Equal(new[] { now.AddMilliseconds(-150), now.AddMilliseconds(-350) }, buckets.ConvertAll(point => point.Timestamp).ToArray());
+            Assert.Null(thermometer.GetHistory(1, now));
+            Assert.Null(thermometer.GetHistory(-1, now));
+            thermometer.GraphProperties[0].IntervalLength = 0;
+            Assert.Null(thermometer.GetHistory(0, now));
+        }
+
+        [Fact]
+        public void SimulationsGiveReadingsInTheirRangesUntilStopped()
+        {
+            EKG ekg = new EKG();
+            Pulseoximeter oximeter = new Pulseoximeter();
+            Manometer manometer = new Manometer();
+            Thermometer thermometer = new Thermometer();
+            int beats = 0;
+            ekg.PulseBeatDetected += delegate { Interlocked.Increment(ref beats); };
+            oximeter.PulseBeatDetected += delegate { Interlocked.Increment(ref beats); };
+            Input[] inputs = { ekg, oximeter, manometer, thermometer };
+            foreach (Input input in inputs)
+            {
+                Assert.True(input.StartSimulation());
+                Assert.True(input.Started && input.IsSimulating);
+            }
+
+            Thread.Sleep(6500);
+
+            Assert.Contains(ekg.Read((int)EKGChannel.EKG), new[] { 0.0, 100.0 });
+            Assert.InRange(ekg.Read((int)EKGChannel.Pulse), 50, 80);
+            Assert.InRange(oximeter.Read((int)PulseoxChannels.PLETH), 0, 100);
+            double saturation = oximeter.Read((int)PulseoxChannels.SPO2);
+            Assert.InRange(saturation, 88, 100);
+            Assert.InRange(oximeter.GetMinSpO2().Value, 88, saturation);
+            Assert.InRange(oximeter.Read((int)PulseoxChannels.BPM), 50, 80);
+            Assert.InRange(manometer.Read((int)ManometerChannel.Systolic), 104, 116);
+            Assert.InRange(manometer.Read((int)ManometerChannel.Diastolic), 54, 66);
+            Assert.InRange(thermometer.Read((int)ThermometerChannel.Temperature), 36.5, 37.5);
+            Assert.True(beats >= 10);
+
+            foreach (Input input in inputs)
+            {
+                Assert.True(input.StopSimulation());
+                Assert.False(input.Started || input.IsSimulating);
+                Assert.False(((Thread)typeof(Input).GetField("workerThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(input)).IsAlive);
+            }
+            int samples = History(ekg)[0].Count;
+            Thread.Sleep(300);
+            Assert.Equal(samples, History(ekg)[0].Count);
+        }
+    }
+}
