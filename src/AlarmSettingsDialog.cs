@@ -73,7 +73,7 @@ namespace PatientMonitor
 
             ExitButton.Location = new Point((int)(0.01 * width), (int)(0.01 * height));
             ExitButton.Size = new Size((int)(0.15 * width), (int)(0.15 * width));
-            ExitButton.BackgroundImage = System.Drawing.Image.FromFile("obj\\images\\leftarrow.png");
+            ExitButton.BackgroundImage = System.Drawing.Image.FromFile("obj/images/leftarrow.png");
             ExitButton.BackgroundImageLayout = ImageLayout.Zoom;
             Controls.Add(ExitButton);
             ExitButton.Click += new System.EventHandler(ExitButton_Click);
@@ -174,14 +174,14 @@ namespace PatientMonitor
             // The image file is reloaded on every toggle. The paths are relative to the working
             // directory, so Image.FromFile throws if the program is started from another
             // directory.
-            AudioFeedbackImage.BackgroundImage = AlarmLimits.AudioFeedback ? Image.FromFile("obj\\images\\speaker_activated.png") : Image.FromFile("obj\\images\\speaker_deactivated.png");
+            AudioFeedbackImage.BackgroundImage = AlarmLimits.AudioFeedback ? Image.FromFile("obj/images/speaker_activated.png") : Image.FromFile("obj/images/speaker_deactivated.png");
             AudioFeedbackImage.BackgroundImageLayout = ImageLayout.Zoom;
             Controls.Add(AudioFeedbackImage);
             AudioFeedbackImage.Click += new System.EventHandler(AudioFeedbackImage_Click);
 
             VisualFeedbackImage.Location = new Point((int)(0.45 * width), (int)(0.74 * height));
             VisualFeedbackImage.Size = new Size((int)(0.24 * width), (int)(0.18 * width));
-            VisualFeedbackImage.BackgroundImage = AlarmLimits.VisualFeedback ? Image.FromFile("obj\\images\\blinkscreen_activated.png") : Image.FromFile("obj\\images\\blinkscreen_deactivated.png");
+            VisualFeedbackImage.BackgroundImage = AlarmLimits.VisualFeedback ? Image.FromFile("obj/images/blinkscreen_activated.png") : Image.FromFile("obj/images/blinkscreen_deactivated.png");
             VisualFeedbackImage.BackgroundImageLayout = ImageLayout.Zoom;
             Controls.Add(VisualFeedbackImage);
             VisualFeedbackImage.Click += new System.EventHandler(VisualFeedbackImage_Click);
@@ -192,13 +192,13 @@ namespace PatientMonitor
             // Toggles the stored flag first, then picks the icon from the new state so the picture
             // always matches the setting.
             AlarmLimits.VisualFeedback = !AlarmLimits.VisualFeedback;
-            VisualFeedbackImage.BackgroundImage = AlarmLimits.VisualFeedback ? Image.FromFile("obj\\images\\blinkscreen_activated.png") : Image.FromFile("obj\\images\\blinkscreen_deactivated.png");
+            VisualFeedbackImage.BackgroundImage = AlarmLimits.VisualFeedback ? Image.FromFile("obj/images/blinkscreen_activated.png") : Image.FromFile("obj/images/blinkscreen_deactivated.png");
         }
 
         private void AudioFeedbackImage_Click(object sender, EventArgs e)
         {
             AlarmLimits.AudioFeedback = !AlarmLimits.AudioFeedback;
-            AudioFeedbackImage.BackgroundImage = AlarmLimits.AudioFeedback ? Image.FromFile("obj\\images\\speaker_activated.png") : Image.FromFile("obj\\images\\speaker_deactivated.png");
+            AudioFeedbackImage.BackgroundImage = AlarmLimits.AudioFeedback ? Image.FromFile("obj/images/speaker_activated.png") : Image.FromFile("obj/images/speaker_deactivated.png");
         }
 
         private void LowerLimitScrollbar_ValueChanged(object sender, EventArgs e)

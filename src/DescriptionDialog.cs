@@ -119,7 +119,7 @@ namespace PatientMonitor
             ExitButton.Size = new System.Drawing.Size((Int32)(0.1 * iHeight), (Int32)(0.1 * iHeight));
             // The path is relative to the working directory; Image.FromFile throws if the file is
             // missing.
-            ExitButton.BackgroundImage = Image.FromFile("obj\\images\\leftarrow.png");
+            ExitButton.BackgroundImage = Image.FromFile("obj/images/leftarrow.png");
             ExitButton.BackgroundImageLayout = ImageLayout.Zoom;
             Controls.Add(ExitButton);
 

@@ -390,7 +390,7 @@ namespace PatientMonitor
 			this.ExitButton.Size = new Size((int)(0.1 * DialogHeight), (int)(0.1 * DialogHeight));
 			// Loaded by a relative path, so it resolves against the process working directory. A
 			// missing file throws from Image.FromFile.
-			this.ExitButton.BackgroundImage = Image.FromFile("obj\\images\\leftarrow.png");
+			this.ExitButton.BackgroundImage = Image.FromFile("obj/images/leftarrow.png");
 			this.ExitButton.BackgroundImageLayout = ImageLayout.Zoom;
 			this.Controls.Add(ExitButton);
 			this.ExitButton.Click += new EventHandler(this.ExitButton_Click);

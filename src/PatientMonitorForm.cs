@@ -807,7 +807,7 @@ namespace PatientMonitor
             {
                 if (globalPreferences.Sounds && !AudioAlarmActivated)
                 {
-                    audioPlayer.SoundLocation = "obj\\sounds\\478Hz-100ms.wav";
+                    audioPlayer.SoundLocation = "obj/sounds/478Hz-100ms.wav";
                     try
                     {
                         audioPlayer.Play();
@@ -976,7 +976,7 @@ namespace PatientMonitor
             // many channels are out of range.
             if (AudioAlarmActivated)
             {
-                audioPlayer.SoundLocation = "obj\\sounds\\800Hz-100ms.wav";
+                audioPlayer.SoundLocation = "obj/sounds/800Hz-100ms.wav";
                 try
                 {
                     audioPlayer.Play();
@@ -1009,7 +1009,7 @@ namespace PatientMonitor
                 return;
             }
 
-            SoundPlayer audioNoData = new SoundPlayer("obj\\images\\200Hz-damped.wav");
+            SoundPlayer audioNoData = new SoundPlayer("obj/images/200Hz-damped.wav");
             try
             {
                 audioNoData.Play();
@@ -1816,10 +1816,10 @@ namespace PatientMonitor
 
             // The images are loaded from disk on every repaint of every graph. A missing file
             // throws here, on the timer thread.
-            Image pauseButtonImage = GraphProperties1.Paused == true ? System.Drawing.Image.FromFile("obj\\images\\pause_active.png") : Image.FromFile("obj\\images\\pause_inactive.png");
+            Image pauseButtonImage = GraphProperties1.Paused == true ? System.Drawing.Image.FromFile("obj/images/pause_active.png") : Image.FromFile("obj/images/pause_inactive.png");
 
             buffer.Graphics.DrawImage(pauseButtonImage, PlayButton);
-            buffer.Graphics.DrawImage(System.Drawing.Image.FromFile("obj\\images\\tape.png"), TapeButton);
+            buffer.Graphics.DrawImage(System.Drawing.Image.FromFile("obj/images/tape.png"), TapeButton);
 
             buffer.Graphics.Clip = new System.Drawing.Region(this.DisplayRectangle);
         }

@@ -52,7 +52,7 @@ namespace PatientMonitor
             ExitButton.Size = new Size((int)(0.09 * width), (int)(0.09 * width));
             // The path is relative to the working directory; Image.FromFile throws if the file is
             // not there.
-            ExitButton.BackgroundImage = Image.FromFile("obj\\images\\rightarrow.png");
+            ExitButton.BackgroundImage = Image.FromFile("obj/images/rightarrow.png");
             ExitButton.BackgroundImageLayout = ImageLayout.Zoom;
             // With no border or title bar, this button is the only visible way to close the
             // dialog.

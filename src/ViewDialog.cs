@@ -60,7 +60,7 @@ namespace PatientMonitor
             ExitButton.Size = new System.Drawing.Size((Int32)(0.09 * iWidth), (Int32)(0.09 * iWidth));
             // The path is relative to the working directory; Image.FromFile throws if the file is
             // missing, which stops construction.
-            ExitButton.BackgroundImage = Image.FromFile("obj\\images\\rightarrow.png");
+            ExitButton.BackgroundImage = Image.FromFile("obj/images/rightarrow.png");
             ExitButton.BackgroundImageLayout = ImageLayout.Zoom;
             Controls.Add(ExitButton);
 
@@ -71,7 +71,7 @@ namespace PatientMonitor
             View1Button.Location = new System.Drawing.Point((Int32)(0.05 * iWidth), (Int32)(0.05 * iHeight));
             // Both sides come from height: a 600 px tall area gives a 288x240 button.
             View1Button.Size = new System.Drawing.Size((Int32)(0.48 * iHeight), (Int32)(0.4 * iHeight));
-            View1Button.BackgroundImage = Image.FromFile("obj\\images\\View1.png");
+            View1Button.BackgroundImage = Image.FromFile("obj/images/View1.png");
             View1Button.BackgroundImageLayout = ImageLayout.Stretch;
            
             Controls.Add(View1Button);
@@ -81,7 +81,7 @@ namespace PatientMonitor
 
             View2Button.Location = new System.Drawing.Point((Int32)(0.505 * iWidth), (Int32)(0.05 * iHeight));
             View2Button.Size = new System.Drawing.Size((Int32)(0.48 * iHeight), (Int32)(0.4 * iHeight));
-            View2Button.BackgroundImage = Image.FromFile("obj\\images\\View2.png");
+            View2Button.BackgroundImage = Image.FromFile("obj/images/View2.png");
             View2Button.BackgroundImageLayout = ImageLayout.Stretch;
 
             Controls.Add(View2Button);
