@@ -349,7 +349,7 @@ namespace PatientMonitor
 			// IntervalLength is updated below.
 			if(IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) * 10 < IntervalCodeToMilliseconds(IntervalScrollbar.Value))
 			{
-				ResolutionIntervalScrollbar.Value = MillisecondsToIntervalCode(GraphDialogReturn.GraphProperties.IntervalLength / 10d);
+				ResolutionIntervalScrollbar.Value = MillisecondsToIntervalCode(IntervalCodeToMilliseconds(IntervalScrollbar.Value) / 10d);
 			}
 
 			IntervalLabel.Text = "Time interval:     " + MillisecondsToString(IntervalCodeToMilliseconds(IntervalScrollbar.Value));
