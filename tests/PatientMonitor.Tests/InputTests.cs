@@ -127,6 +127,29 @@ namespace PatientMonitor.Tests
         }
 
         [Fact]
+        public void SaveHistoryAppendsTheReadingsSinceTheLastSave()
+        {
+            Thermometer thermometer = new Thermometer();
+            List<DataPoint> history = History(thermometer)[0];
+            DataPoint saved = new DataPoint(36.5);
+            history.Add(new DataPoint(saved.Timestamp.AddMinutes(-1), 35.0));
+            history.Add(saved);
+
+            thermometer.SaveHistory();
+            Thread.Sleep(20);
+            history.Add(new DataPoint(37.5));
+            thermometer.SaveHistory();
+
+            string[] lines = File.ReadAllLines("Thermometer.hist");
+            Assert.Equal(6, lines.Length);
+            Assert.StartsWith("Backuptime: ", lines[0]);
+            Assert.Equal(" #### Input: Temperature ####", lines[1]);
+            Assert.Equal(saved.Timestamp.Ticks + "\t36.5", lines[2]);
+            Assert.StartsWith("Backuptime: ", lines[3]);
+            Assert.EndsWith("\t37.5", lines[5]);
+        }
+
+        [Fact]
         public void SimulationsGiveReadingsInTheirRangesUntilStopped()
         {
             EKG ekg = new EKG();
