@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Threading;
@@ -47,6 +48,40 @@ namespace PatientMonitor.Tests
         {
             Call(ekg, "SaveConfiguration");
             return new EKG();
+        }
+
+        [Fact]
+        public void LiveEKGReadsTheDeviceOnCOM4()
+        {
+            // The stand-in device beats 72 times a minute, from 40 to 900 of 1023.
+            Process device = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(ProgramFolder, "ekg_device.py") + "\" . 72") { UseShellExecute = false });
+            try
+            {
+                for (int wait = 0; wait < 100 && !File.Exists("COM4"); wait++)
+                {
+                    Thread.Sleep(50);
+                }
+                EKG ekg = new EKG();
+                int beats = 0;
+                ekg.PulseBeatDetected += delegate { Interlocked.Increment(ref beats); };
+
+                Assert.True(ekg.Start());
+                Thread.Sleep(8000);
+
+                Assert.InRange(ekg.Read((int)EKGChannel.Pulse), 69, 75);
+                Assert.InRange(beats, 7, 11);
+                List<DataPoint> samples = History(ekg)[(int)EKGChannel.EKG];
+                Assert.InRange(samples.Count, 400, 900);
+                Assert.Contains(samples, sample => sample.Value == 3);
+                Assert.Contains(samples, sample => sample.Value == 87);
+                Assert.True(ekg.Stop());
+                Assert.False(ekg.Started || Get<Thread>(ekg, "workerThread").IsAlive);
+            }
+            finally
+            {
+                device.Kill();
+                device.WaitForExit();
+            }
         }
 
         [Fact]
@@ -184,7 +219,7 @@ namespace PatientMonitor.Tests
             {
                 Assert.True(input.StopSimulation());
                 Assert.False(input.Started || input.IsSimulating);
-                Assert.False(((Thread)typeof(Input).GetField("workerThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(input)).IsAlive);
+                Assert.False(Get<Thread>(input, "workerThread").IsAlive);
             }
             int samples = History(ekg)[0].Count;
             Thread.Sleep(300);

@@ -21,6 +21,8 @@ namespace PatientMonitor.Tests
         private const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "pm-test-" + Guid.NewGuid().ToString("N"));
         private readonly string previous = Environment.CurrentDirectory;
+        // Not Location: the test runner may run a shadow copy of the program.
+        protected static readonly string ProgramFolder = Path.GetDirectoryName(new Uri(typeof(Input).Assembly.CodeBase).LocalPath);
 
         public WorkingDirectory() : this(false)
         {
@@ -31,11 +33,9 @@ namespace PatientMonitor.Tests
             Directory.CreateDirectory(Folder);
             if (withProgramFiles)
             {
-                // Not Location: the test runner may run a shadow copy of the program.
-                string output = Path.GetDirectoryName(new Uri(typeof(Input).Assembly.CodeBase).LocalPath);
-                foreach (string file in Directory.GetFiles(output, "*", SearchOption.AllDirectories))
+                foreach (string file in Directory.GetFiles(ProgramFolder, "*", SearchOption.AllDirectories))
                 {
-                    string name = file.Substring(output.Length + 1);
+                    string name = file.Substring(ProgramFolder.Length + 1);
                     if (name.StartsWith("obj") || name.EndsWith(".conf") || name.EndsWith(".ini"))
                     {
                         Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Folder, name)));
