@@ -27,14 +27,13 @@ namespace PatientMonitor.Tests
             base.Dispose();
         }
 
-        private PatientMonitorForm Start(bool show = true)
+        private void Start(bool show = true)
         {
             form = new PatientMonitorForm();
             if (show)
             {
                 form.Show();
             }
-            return form;
         }
 
         private void Click(Point point)
@@ -44,12 +43,12 @@ namespace PatientMonitor.Tests
 
         private void ClickWithDialogOpen<TDialog>(Point point, Action<TDialog> act) where TDialog : Form
         {
-            WhileOpen<TDialog, int>(() => { Click(point); return 0; }, act);
+            WhileOpen(() => Click(point), act);
         }
 
         private void PressWithDialogOpen<TDialog>(string button, Action<TDialog> act) where TDialog : Form
         {
-            WhileOpen<TDialog, int>(() => { Get<Button>(form, button).PerformClick(); return 0; }, act);
+            WhileOpen(() => Get<Button>(form, button).PerformClick(), act);
         }
 
         private static Point Inside(Rectangle area, double x, double y)

@@ -90,7 +90,7 @@ namespace PatientMonitor.Tests
         /// Calls show, which opens a modal dialog, and runs act on that dialog while it is open;
         /// act ends by closing it through its own controls.
         /// </summary>
-        internal static TResult WhileOpen<TDialog, TResult>(Func<TResult> show, Action<TDialog> act) where TDialog : Form
+        internal static void WhileOpen<TDialog>(Action show, Action<TDialog> act) where TDialog : Form
         {
             Exception failure = null;
             Timer timer = new Timer { Interval = 50 };
@@ -113,13 +113,12 @@ namespace PatientMonitor.Tests
                 }
             };
             timer.Start();
-            TResult result = show();
+            show();
             timer.Dispose();
             if (failure != null)
             {
                 throw new Exception("While the dialog was open", failure);
             }
-            return result;
         }
     }
 }
