@@ -273,8 +273,8 @@ namespace PatientMonitor
 
                 // Truncated, not rounded.
                 value = (Int32)pulse;
+                ChannelHasData[channel] = true;
             }
-            ChannelHasData[channel] = true;
 
             return value;
         }

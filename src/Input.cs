@@ -615,9 +615,8 @@ namespace PatientMonitor
                 {
                     //Write limit settings
                     file.WriteLine("--> New datachannel: " + this.DataChannelNames[channel]);
-                    // F0 rounds the limits to whole numbers, so a limit of 92.6 is reloaded as 93.
-                    file.WriteLine("lowerlimit=" + AlarmLimits[channel].LowerLimit.ToString("F0"));
-                    file.WriteLine("upperlimit=" + AlarmLimits[channel].UpperLimit.ToString("F0"));
+                    file.WriteLine("lowerlimit=" + AlarmLimits[channel].LowerLimit.ToString());
+                    file.WriteLine("upperlimit=" + AlarmLimits[channel].UpperLimit.ToString());
                     file.WriteLine("audiofeedback=" + AlarmLimits[channel].AudioFeedback.ToString());
                     file.WriteLine("visualfeedback=" + AlarmLimits[channel].VisualFeedback.ToString());
 

@@ -90,10 +90,9 @@ namespace PatientMonitor
                             View2GraphInputName[iGraph] = input;
                         }
                     }
-                    // A line splits into a key and value only when it holds exactly one '='.
-                    // Values that contain '=' are ignored, which also skips the view and graph
-                    // marker lines.
-                    string[] words = line.Split('=');
+                    // A line splits into a key and the value after its first '='. Lines without
+                    // '=', such as the view and graph marker lines, are skipped.
+                    string[] words = line.Split(new char[] { '=' }, 2);
                     if (words.Length == 2)
                     {
                         if (words[0].Trim().ToLower() == "view")

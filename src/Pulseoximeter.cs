@@ -221,9 +221,8 @@ namespace PatientMonitor
                         x += 54000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 4].Value);
                         x += 96000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 5].Value);
                         y = (int)(x);
+                        ChannelHasData[channel] = true;
                     }
-                    // Set even with fewer than five beats, when 0 is returned.
-                    ChannelHasData[channel] = true;
                     return y;
             }
         }

@@ -17,7 +17,7 @@ namespace PatientMonitor.Tests
                 "lowerlimit=1",
                 "# a comment",
                 "--> New datachannel: Heart ",
-                "lowerlimit=40", "upperlimit=130", "audiofeedback=1", "visualfeedback=TRUE",
+                "lowerlimit=40.5", "upperlimit=130", "audiofeedback=1", "visualfeedback=TRUE",
                 "graphinterval=7000", "graphresolution=20", "fillgraph=yes",
                 "graphcolor=" + Color.Lime.ToArgb(), "graphbackcolor=" + Color.Navy.ToArgb(),
                 "gridlines=true", "graphminimum=-5", "graphmaximum=120",
@@ -31,7 +31,7 @@ namespace PatientMonitor.Tests
                 Assert.Equal("Heart", ekg.GetDataChannelName(0));
                 Assert.Equal("Beats", ekg.GetDataChannelName(1));
                 AlarmSettings limits = ekg.AlarmLimits[0];
-                Assert.Equal(new[] { 40.0, 130.0 }, new[] { limits.LowerLimit, limits.UpperLimit });
+                Assert.Equal(new[] { 40.5, 130.0 }, new[] { limits.LowerLimit, limits.UpperLimit });
                 Assert.True(limits.AudioFeedback && limits.VisualFeedback);
                 Assert.Equal(55, ekg.AlarmLimits[1].LowerLimit);
                 GraphViewProperties graph = ekg.GraphProperties[0];
@@ -96,9 +96,11 @@ namespace PatientMonitor.Tests
                 {
                     beats.Add(new DataPoint(1000.0 * beat));
                     Assert.Equal(0, inputs[n].Read(pulseChannels[n]));
+                    Assert.False(inputs[n].HasData(pulseChannels[n]));
                 }
                 beats.Add(new DataPoint(4000));
                 Assert.Equal(60, inputs[n].Read(pulseChannels[n]));
+                Assert.True(inputs[n].HasData(pulseChannels[n]));
                 // A faster heart: beats 500 ms apart from here on.
                 beats.Add(new DataPoint(4500));
                 Assert.Equal(77, inputs[n].Read(pulseChannels[n]));

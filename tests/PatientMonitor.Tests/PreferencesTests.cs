@@ -22,7 +22,7 @@ namespace PatientMonitor.Tests
             {
                 saved.View2GraphInput[i] = new GraphInput { input = i % 2 == 0 ? (Input)ekg : manometer, channel = i / 2 };
             }
-            saved.Description = new PatientInformation { Bed = "7", Name = "Ann Lee", Age = 54, Diagnosis = "Sepsis", Notes = "first line\nsecond line" };
+            saved.Description = new PatientInformation { Bed = "7", Name = "Ann Lee", Age = 54, Diagnosis = "Sepsis", Notes = "BP=120/80\nsecond line" };
             saved.SaveSettings();
 
             Preferences loaded = new Preferences();
