@@ -15,10 +15,10 @@ namespace PatientMonitor
         Plethysmograph = 0, Saturation = 1, Pulse = 2
     }
 
-    // Pulseoximeter, as the Pulseoximeter class names its channels
+    // Pulseoximeter, as the Pulseoximeter class names its channels: the same indices
     public enum PulseoxChannels
     {
-        PLETH = 0, SPO2 = 1, BPM = 2
+        PLETH = PulseoximeterChannel.Plethysmograph, SPO2 = PulseoximeterChannel.Saturation, BPM = PulseoximeterChannel.Pulse
     }
 
     // Manometer: systolic and diastolic blood pressure
