@@ -68,7 +68,9 @@ namespace PatientMonitor
             Size = size;
             StartPosition = FormStartPosition.Manual;
             // This border is drawn before the form is shown, so a later repaint erases it.
-            CreateGraphics().DrawRectangle(new Pen(Color.Red, 4), DisplayRectangle);
+            using (Graphics graphics = CreateGraphics())
+            using (Pen pen = new Pen(Color.Red, 4))
+                graphics.DrawRectangle(pen, DisplayRectangle);
             int width = DisplayRectangle.Width, height = DisplayRectangle.Height;
 
             ExitButton.Location = new Point((int)(0.01 * width), (int)(0.01 * height));
@@ -92,9 +94,9 @@ namespace PatientMonitor
                     break;
                 case "spo2":
                     LowerLimitScrollbar.Minimum = 5;
-                    LowerLimitScrollbar.Maximum = 110;
+                    LowerLimitScrollbar.Maximum = 109;
                     UpperLimitScrollbar.Minimum = 50;
-                    UpperLimitScrollbar.Maximum = 110;
+                    UpperLimitScrollbar.Maximum = 109;
                     title = "Oxygen saturation (%)";
                     break;
                 case "systolicpressure":
@@ -192,12 +194,14 @@ namespace PatientMonitor
             // Toggles the stored flag first, then picks the icon from the new state so the picture
             // always matches the setting.
             AlarmLimits.VisualFeedback = !AlarmLimits.VisualFeedback;
+            VisualFeedbackImage.BackgroundImage.Dispose();
             VisualFeedbackImage.BackgroundImage = AlarmLimits.VisualFeedback ? Image.FromFile("obj/images/blinkscreen_activated.png") : Image.FromFile("obj/images/blinkscreen_deactivated.png");
         }
 
         private void AudioFeedbackImage_Click(object sender, EventArgs e)
         {
             AlarmLimits.AudioFeedback = !AlarmLimits.AudioFeedback;
+            AudioFeedbackImage.BackgroundImage.Dispose();
             AudioFeedbackImage.BackgroundImage = AlarmLimits.AudioFeedback ? Image.FromFile("obj/images/speaker_activated.png") : Image.FromFile("obj/images/speaker_deactivated.png");
         }
 
@@ -258,6 +262,7 @@ namespace PatientMonitor
             AlarmLimits = _AlarmLimits;
             AlarmDialog = new AlarmSettingsDialog(location, size, category);
             AlarmDialog.ShowDialog();
+            AlarmDialog.Dispose();
             // AlarmSettings is a struct, so the caller receives a copy holding whatever the user
             // changed before closing. There is no cancel path, so the edits are always returned.
             return AlarmSettingsDialog.AlarmLimits;
@@ -268,6 +273,13 @@ namespace PatientMonitor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The loaded images are not disposed with their controls, and keep their files open.
+            if (disposing)
+            {
+                ExitButton.BackgroundImage.Dispose();
+                AudioFeedbackImage.BackgroundImage.Dispose();
+                VisualFeedbackImage.BackgroundImage.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -99,6 +99,7 @@ namespace PatientMonitor
             DescriptionDialogReturn = _Information;
             dialog = new DescriptionDialog(location, size);
             dialog.ShowDialog();
+            dialog.Dispose();
 
             // Holds the values written back in FormClosing.
             return DescriptionDialogReturn;
@@ -207,10 +208,11 @@ namespace PatientMonitor
         /// </summary>
         private void DrawBorder()
         {
-            Graphics formGraphics = CreateGraphics();
             // Redrawn on every Paint, since drawing through CreateGraphics is not kept by the
             // form.
-            formGraphics.DrawRectangle(new Pen(Color.White, 3), DisplayRectangle);
+            using (Graphics formGraphics = CreateGraphics())
+            using (Pen borderPen = new Pen(Color.White, 3))
+                formGraphics.DrawRectangle(borderPen, DisplayRectangle);
         }
 
         /// <summary>
@@ -250,6 +252,11 @@ namespace PatientMonitor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The loaded images are not disposed with their controls, and keep their files open.
+            if (disposing)
+            {
+                ExitButton.BackgroundImage.Dispose();
             }
             base.Dispose(disposing);
         }

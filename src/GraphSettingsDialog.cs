@@ -59,10 +59,15 @@ namespace PatientMonitor
 
 		protected override void Dispose(bool disposing)
 		{
-			// components stays null in this class, so only the base form's disposal does any work.
+			// components stays null in this class.
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			// The loaded images are not disposed with their controls, and keep their files open.
+			if (disposing)
+			{
+				ExitButton.BackgroundImage.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -327,13 +332,13 @@ namespace PatientMonitor
 		private void ResolutionIntervalScrollbar_ValueChanged(object sender, EventArgs e)
 		{
 			// Keep the resolution step at no less than a tenth of the time interval. Example: with
-			// a 30000 ms interval, a 1000 ms step gives 10000 < 30000, so the bar moves to the
+			// a 30000 ms interval, a 1000 ms step gives 10000 < 30000, so the bar steps up to the
 			// code for 3000 ms (code 4), and 3000 * 10 is no longer below 30000.
-			if(IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) * 10 < GraphDialogReturn.GraphProperties.IntervalLength)
+			while(IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) * 10 < GraphDialogReturn.GraphProperties.IntervalLength)
 			{
-				// Setting Value raises ValueChanged again. The handler re-enters, the condition is
-				// now false, and it falls through to update the label and property.
-				ResolutionIntervalScrollbar.Value = MillisecondsToIntervalCode(GraphDialogReturn.GraphProperties.IntervalLength / 10d);
+				// Each step raises ValueChanged again. The handler re-enters and steps on until the
+				// floor is met, then falls through to update the label and property.
+				ResolutionIntervalScrollbar.Value++;
 			}
 
 			ResolutionIntervalLabel.Text = "Resolution interval:     " + MillisecondsToString((IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) / 100d));
@@ -346,10 +351,11 @@ namespace PatientMonitor
 		private void IntervalScrollbar_ValueChanged(object sender, EventArgs e)
 		{
 			// Compares the newly chosen interval against the current resolution step before
-			// IntervalLength is updated below.
-			if(IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) * 10 < IntervalCodeToMilliseconds(IntervalScrollbar.Value))
+			// IntervalLength is updated below, and steps the resolution up to the first code that
+			// is at least a tenth of it.
+			while(IntervalCodeToMilliseconds(ResolutionIntervalScrollbar.Value) * 10 < IntervalCodeToMilliseconds(IntervalScrollbar.Value))
 			{
-				ResolutionIntervalScrollbar.Value = MillisecondsToIntervalCode(IntervalCodeToMilliseconds(IntervalScrollbar.Value) / 10d);
+				ResolutionIntervalScrollbar.Value++;
 			}
 
 			IntervalLabel.Text = "Time interval:     " + MillisecondsToString(IntervalCodeToMilliseconds(IntervalScrollbar.Value));
@@ -375,6 +381,7 @@ namespace PatientMonitor
 			GraphPropertiesDialog = new GraphSettingsDialog(location, size);
 			GraphPropertiesDialog.ShowDialog();
 			// wait here until dialog receives input
+			GraphPropertiesDialog.Dispose();
 			return GraphDialogReturn;
 		}
 
@@ -630,10 +637,13 @@ namespace PatientMonitor
 		private void DrawBorder()
 		{
 			// draw border
-			Graphics G = this.CreateGraphics();
-			// The 3-pixel pen is centred on the rectangle edge, so part of the line falls outside
-			// DisplayRectangle.
-			G.DrawRectangle(new Pen(Color.White, 3), DisplayRectangle);
+			using (Graphics G = this.CreateGraphics())
+			using (Pen BorderPen = new Pen(Color.White, 3))
+			{
+				// The 3-pixel pen is centred on the rectangle edge, so part of the line falls
+				// outside DisplayRectangle.
+				G.DrawRectangle(BorderPen, DisplayRectangle);
+			}
 		}
 
 		// draw the question with confirm and cancel buttons
@@ -663,7 +673,8 @@ namespace PatientMonitor
 				CancelRectangle, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
 			// The form is borderless and these buttons are only painted, so clicks are detected on
-			// the form itself.
+			// the form itself, by one handler however often the prompt is drawn.
+			this.MouseClick -= new MouseEventHandler(this.GraphSettingsDialog_MouseClick);
 			this.MouseClick += new MouseEventHandler(this.GraphSettingsDialog_MouseClick); 
 		}
 
@@ -679,10 +690,21 @@ namespace PatientMonitor
 			}
 			if(CancelRectangle.Contains(e.Location))
 			{
-				// Cancel wipes the painted prompt with the form's background grey, then rebuilds
-				// the settings controls from the current GraphDialogReturn values.
-				this.CreateGraphics().Clear(Color.FromArgb(64, 64, 64));
-				InitializeControls();
+				// Cancel stops listening for the prompt's buttons, wipes the painted prompt with the
+				// form's background grey, puts the settings controls back, whose handlers are still
+				// attached, and highlights the current graph again.
+				this.MouseClick -= new MouseEventHandler(this.GraphSettingsDialog_MouseClick);
+				using (Graphics G = this.CreateGraphics())
+				{
+					G.Clear(Color.FromArgb(64, 64, 64));
+				}
+				RedrawAllControls();
+				this.EKGGraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "ekg") ? Color.FromArgb(0, 255, 0) : Color.LightGray;
+				this.PlethGraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "pleth") ? Color.MediumVioletRed : Color.LightGray;
+				this.SpO2GraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "spo2") ? Color.Red : Color.LightGray;
+				this.SystolicPressureGraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "systolic pressure") ? Color.Yellow : Color.LightGray;
+				this.DiastolicPressureGraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "diastolic pressure") ? Color.Yellow : Color.LightGray;
+				this.TemperatureGraphLabel.ForeColor = (GraphDialogReturn.GraphSelected.ToLower() == "temperature") ? Color.LightBlue : Color.LightGray;
 			}
 		}
 

@@ -154,6 +154,7 @@ namespace PatientMonitor
         {
             dialog = new PreferencesDialog(_preferences, location, size);
             dialog.ShowDialog();
+            dialog.Dispose();
             return preferences;
         }
         protected override void Dispose(bool disposing)
@@ -161,6 +162,11 @@ namespace PatientMonitor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The loaded images are not disposed with their controls, and keep their files open.
+            if (disposing)
+            {
+                ExitButton.BackgroundImage.Dispose();
             }
             base.Dispose(disposing);
         }

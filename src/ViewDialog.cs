@@ -69,8 +69,9 @@ namespace PatientMonitor
             // View1Button
 
             View1Button.Location = new System.Drawing.Point((Int32)(0.05 * iWidth), (Int32)(0.05 * iHeight));
-            // Both sides come from height: a 600 px tall area gives a 288x240 button.
-            View1Button.Size = new System.Drawing.Size((Int32)(0.48 * iHeight), (Int32)(0.4 * iHeight));
+            // Both sides come from height: a 600 px tall area gives a 288x240 button. The width
+            // stops at 39% of the area's width, so the view and exit buttons never overlap.
+            View1Button.Size = new System.Drawing.Size((Int32)Math.Min(0.48 * iHeight, 0.39 * iWidth), (Int32)(0.4 * iHeight));
             View1Button.BackgroundImage = Image.FromFile("obj/images/View1.png");
             View1Button.BackgroundImageLayout = ImageLayout.Stretch;
            
@@ -80,7 +81,7 @@ namespace PatientMonitor
             // View2Button
 
             View2Button.Location = new System.Drawing.Point((Int32)(0.505 * iWidth), (Int32)(0.05 * iHeight));
-            View2Button.Size = new System.Drawing.Size((Int32)(0.48 * iHeight), (Int32)(0.4 * iHeight));
+            View2Button.Size = View1Button.Size;
             View2Button.BackgroundImage = Image.FromFile("obj/images/View2.png");
             View2Button.BackgroundImageLayout = ImageLayout.Stretch;
 
@@ -128,6 +129,7 @@ namespace PatientMonitor
             dialog = new ViewDialog(location, size);
             // Blocks until one of the buttons calls Close.
             dialog.ShowDialog();
+            dialog.Dispose();
 
             return SelectedView;
         }
@@ -142,6 +144,13 @@ namespace PatientMonitor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The loaded images are not disposed with their controls, and keep their files open.
+            if (disposing)
+            {
+                ExitButton.BackgroundImage.Dispose();
+                View1Button.BackgroundImage.Dispose();
+                View2Button.BackgroundImage.Dispose();
             }
             base.Dispose(disposing);
         }

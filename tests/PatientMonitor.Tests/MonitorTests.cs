@@ -209,8 +209,21 @@ namespace PatientMonitor.Tests
                 Get<CheckBox>(dialog, "AutoMaxValueChekcbox").Checked = false;
                 Get<HScrollBar>(dialog, "MaxValueScrollbar").Value = 500;
                 Get<HScrollBar>(dialog, "MinValueScrollbar").Value = 700;
-                Call(Get<Label>(dialog, "PlethGraphLabel"), "OnClick", EventArgs.Empty);
+
+                // Cancel keeps the graph: a later click where Confirm was drawn does nothing, and
+                // each setting still answers once.
+                Call(Get<Label>(dialog, "TemperatureGraphLabel"), "OnClick", EventArgs.Empty);
+                Rectangle cancel = Get<Rectangle>(dialog, "CancelRectangle");
+                Call(dialog, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, cancel.X + 5, cancel.Y + 5, 0));
                 Rectangle confirm = Get<Rectangle>(dialog, "ConfirmRectangle");
+                Call(dialog, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, confirm.X + 5, confirm.Y + 5, 0));
+                Assert.Equal("EKG", GraphSettingsDialog.GraphDialogReturn.GraphSelected);
+                CountingColorDialog colours = new CountingColorDialog();
+                Set(dialog, "cDialog", colours);
+                Call(Get<Button>(dialog, "GraphColorButton"), "OnClick", EventArgs.Empty);
+                Assert.Equal(1, colours.Shown);
+
+                Call(Get<Label>(dialog, "PlethGraphLabel"), "OnClick", EventArgs.Empty);
                 Call(dialog, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, confirm.X + 5, confirm.Y + 5, 0));
             });
 
@@ -220,6 +233,18 @@ namespace PatientMonitor.Tests
             GraphInput slot = form.globalPreferences.View2GraphInput[0];
             Assert.Same(Get<Pulseoximeter>(form, "mPulseoximeter"), slot.input);
             Assert.Equal((int)PulseoximeterChannel.Plethysmograph, slot.channel);
+        }
+
+        /// <summary>Counts the times it is shown, and answers each with Cancel at once.</summary>
+        private class CountingColorDialog : ColorDialog
+        {
+            public int Shown;
+
+            protected override bool RunDialog(IntPtr hwndOwner)
+            {
+                Shown++;
+                return false;
+            }
         }
 
         [Fact]

@@ -65,6 +65,11 @@ namespace PatientMonitor.Tests
             return (T)Field(target, name).GetValue(target);
         }
 
+        internal static void Set(object target, string name, object value)
+        {
+            Field(target, name).SetValue(target, value);
+        }
+
         /// <summary>Calls a method that the class keeps to itself, such as an event handler.</summary>
         internal static object Call(object target, string method, params object[] arguments)
         {
