@@ -17,6 +17,11 @@ namespace PatientMonitor
         /// </summary>
         private Stopwatch stopwatch;
 
+        /// <summary>
+        /// The port RetrieveData reads; Stop closes it once the thread has ended.
+        /// </summary>
+        private SerialPort sp;
+
         #region Events
         public event PulseBeatDetectedEventHandler PulseBeatDetected;
 
@@ -89,6 +94,11 @@ namespace PatientMonitor
             do { }
             while (workerThread.IsAlive);  // Wait for thread to stop!
 
+            if (sp != null)
+            {
+                sp.Close();
+            }
+
             // Return if Thread is still running (i.e. retrieving)
             bStarted = false;
             return (!bStarted);
@@ -103,7 +113,7 @@ namespace PatientMonitor
                 
             // Port and baud rate are fixed. A failed first open is ignored and retried inside the
             // loop.
-            SerialPort sp = new SerialPort("COM4", 115200);
+            sp = new SerialPort("COM4", 115200);
             try
             {
                 sp.Open();
@@ -113,6 +123,8 @@ namespace PatientMonitor
             }
 
             Int32 lastRead = 0;
+            // The first sample is taken as it comes, wherever the baseline sits.
+            Boolean firstRead = true;
 
 
             while (Thread.CurrentThread.ThreadState != System.Threading.ThreadState.AbortRequested)
@@ -147,11 +159,12 @@ namespace PatientMonitor
                         // Field 13 is scaled from 0–1023 to 0–100 using integer division, e.g. 512
                         // * 100 / 1023 = 50.
                         value = Int32.Parse(subvalues[12])*100/1023;
-                        // A jump of more than 10 from the last accepted value is dropped
-                        // unrecorded, and lastRead stays unchanged.
-                        if (Math.Abs(value - lastRead) > 10)
+                        // After the first, a jump of more than 10 from the last accepted value
+                        // is dropped unrecorded, and lastRead stays unchanged.
+                        if (!firstRead && Math.Abs(value - lastRead) > 10)
                             continue;
                         lastRead = value;
+                        firstRead = false;
                     }
                     catch
                     {

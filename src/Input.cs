@@ -418,11 +418,14 @@ namespace PatientMonitor
 
         protected abstract void SimulateData();
         /// <summary>
-        /// Invokes NoData directly, so a handler must be attached before any channel can go stale.
+        /// Invokes NoData when a handler is attached.
         /// </summary>
         protected void OnNoData(NoDataEventArgs e)
         {
-            NoData(this, e);
+            if (NoData != null)
+            {
+                NoData(this, e);
+            }
         }
         /// <summary>
         /// Each section starts at a "--&gt; New datachannel: " header whose 21-character prefix is
@@ -686,13 +689,14 @@ namespace PatientMonitor
                         }
                     }
                     file.Close();
+
+                    // Moved forward only after a written backup, so the next one starts from this
+                    // moment; after a failed one it still holds the readings that were not saved.
+                    LastHistorySave = DateTime.Now;
                 }
                 catch
                 {
                 }
-
-                // Moved forward after the attempt, so the next backup starts from this moment.
-                LastHistorySave = DateTime.Now;
             }
         }
     }

@@ -218,8 +218,8 @@ namespace PatientMonitor
                 iniWriteFile.WriteLine("patientage=" + Description.Age.ToString());
                 iniWriteFile.WriteLine("patientdiagnosis=" + Description.Diagnosis);
                 // The file is line-based, so a newline inside the notes would break the record. It
-                // is stored as ';' and undone when loading.
-                iniWriteFile.WriteLine("patientnotes=" + Description.Notes.Replace('\n', ';'));
+                // is stored as ';' and undone when loading. Notes never entered are saved empty.
+                iniWriteFile.WriteLine("patientnotes=" + (Description.Notes ?? "").Replace('\n', ';'));
                 iniWriteFile.Close();
             }
             catch

@@ -139,17 +139,18 @@ namespace PatientMonitor
                             newSPO2 = 100;
                         if (newSPO2 < 0)
                             newSPO2 = 0;
+                    }
 
-                        if (newSPO2 > Sp02Max.Value)
-                        {
-                            Sp02Max.Value = newSPO2;
-                            Sp02Max.Timestamp = DateTime.Now;
-                        }
-                        if (newSPO2 < Sp02Min.Value)
-                        {
-                            Sp02Min.Value = newSPO2;
-                            Sp02Min.Timestamp = DateTime.Now;
-                        }
+                    // The first value of 95 counts towards the minimum and maximum too.
+                    if (newSPO2 > Sp02Max.Value)
+                    {
+                        Sp02Max.Value = newSPO2;
+                        Sp02Max.Timestamp = DateTime.Now;
+                    }
+                    if (newSPO2 < Sp02Min.Value)
+                    {
+                        Sp02Min.Value = newSPO2;
+                        Sp02Min.Timestamp = DateTime.Now;
                     }
 
                     History[(int)PulseoxChannels.SPO2].Add(new DataPoint(newSPO2));

@@ -6,7 +6,7 @@ path) and writes one device line every 10 ms: twelve ';'-separated fields, then 
 value from 0 to 1023. The samples follow a flat baseline with one smooth beat per period of the
 given beat rate, each step under about 70 raw units. The link goes when the device ends.
 
-Usage: ekg_device.py FOLDER [BEATS_PER_MINUTE]   (72 when not given)
+Usage: ekg_device.py FOLDER [BEATS_PER_MINUTE] [BASELINE]   (72 and 40 when not given)
 """
 import math
 import os
@@ -20,19 +20,20 @@ BASELINE = 40          # raw units; scaled by the monitor to 0-100 this is 3
 PEAK = 900             # raw units; scaled to 87, well above the monitor's beat threshold of 60
 
 
-def sample(index, period):
+def sample(index, period, baseline=BASELINE):
     """One raw sample: a raised-cosine beat of at most 0.4 s at the start of every period."""
     width = min(0.4, 0.8 * period)
     phase = (index * SAMPLE_SECONDS) % period
     if phase >= width:
-        return BASELINE
-    return int(BASELINE + (PEAK - BASELINE) * (1 - math.cos(2 * math.pi * phase / width)) / 2)
+        return baseline
+    return int(baseline + (PEAK - baseline) * (1 - math.cos(2 * math.pi * phase / width)) / 2)
 
 
 def main():
     folder = sys.argv[1]
     rate = float(sys.argv[2]) if len(sys.argv) > 2 else 72.0
     period = 60.0 / rate
+    baseline = int(sys.argv[3]) if len(sys.argv) > 3 else BASELINE
 
     master, slave = os.openpty()
     tty.setraw(slave)
@@ -51,7 +52,7 @@ def main():
         index = 0
         next_time = time.monotonic()
         while True:
-            fields = [str(index), str(rate)] + ["0"] * 10 + [str(sample(index, period))]
+            fields = [str(index), str(rate)] + ["0"] * 10 + [str(sample(index, period, baseline))]
             try:
                 os.write(master, (";".join(fields) + "\n").encode())
             except BlockingIOError:

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -53,8 +55,8 @@ namespace PatientMonitor.Tests
         [Fact]
         public void LiveEKGReadsTheDeviceOnCOM4()
         {
-            // The stand-in device beats 72 times a minute, from 40 to 900 of 1023.
-            Process device = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(ProgramFolder, "ekg_device.py") + "\" . 72") { UseShellExecute = false });
+            // The stand-in device beats 72 times a minute, from a baseline of 200 to 900 of 1023.
+            Process device = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(ProgramFolder, "ekg_device.py") + "\" . 72 200") { UseShellExecute = false });
             try
             {
                 for (int wait = 0; wait < 100 && !File.Exists("COM4"); wait++)
@@ -72,16 +74,29 @@ namespace PatientMonitor.Tests
                 Assert.InRange(beats, 7, 11);
                 List<DataPoint> samples = History(ekg)[(int)EKGChannel.EKG];
                 Assert.InRange(samples.Count, 400, 900);
-                Assert.Contains(samples, sample => sample.Value == 3);
+                Assert.Contains(samples, sample => sample.Value == 19);
                 Assert.Contains(samples, sample => sample.Value == 87);
                 Assert.True(ekg.Stop());
                 Assert.False(ekg.Started || Get<Thread>(ekg, "workerThread").IsAlive);
+                // Stop lets go of the port.
+                string port = LinkTarget("COM4");
+                Assert.DoesNotContain(Directory.GetFiles("/proc/self/fd"), descriptor => LinkTarget(descriptor) == port);
             }
             finally
             {
                 device.Kill();
                 device.WaitForExit();
             }
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        private static string LinkTarget(string path)
+        {
+            byte[] buffer = new byte[256];
+            int length = readlink(path, buffer, buffer.Length);
+            return length > 0 ? Encoding.ASCII.GetString(buffer, 0, length) : null;
         }
 
         [Fact]
@@ -136,6 +151,13 @@ namespace PatientMonitor.Tests
                 input.Read(0);
                 Assert.Equal(2, events);
             }
+
+            // With no handler attached, a channel still goes stale quietly.
+            Thermometer unwatched = new Thermometer();
+            History(unwatched)[0].Add(new DataPoint(37));
+            unwatched.Read(0);
+            History(unwatched)[0][0] = new DataPoint(DateTime.Now.AddSeconds(-31), 37);
+            Assert.Equal(0, unwatched.Read(0));
         }
 
         [Fact]

@@ -1,4 +1,7 @@
 using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace PatientMonitor.Tests
@@ -36,6 +39,11 @@ namespace PatientMonitor.Tests
             Assert.Equal(new[] { "Diastolic Pressure" }, loaded.View1GraphInputName);
             Assert.Equal(new[] { "EKG", "Systolic Pressure", "Pulse", "Diastolic Pressure" }, loaded.View2GraphInputName);
             Assert.Equal(saved.Description, loaded.Description);
+
+            // Notes never entered are saved empty, and the save reaches the end of the file.
+            saved.Description.Notes = null;
+            WhileOpen<Form>(saved.SaveSettings, box => box.Close());
+            Assert.Equal("patientnotes=", File.ReadAllLines("PatientMonitorConfiguration.ini").Last());
         }
     }
 }
