@@ -24,9 +24,15 @@ namespace PatientMonitor
         public Preferences globalPreferences = new Preferences();
         private SoundPlayer audioPlayer = new SoundPlayer();
         /// <summary>
-        /// Skips a repaint while one is already in progress.
+        /// Skips a repaint while one is already in progress; tested and set under RefreshLock.
         /// </summary>
         private bool IsRefreshing = false;
+        private readonly object RefreshLock = new object();
+        /// <summary>
+        /// The Graphics, fonts, brushes, pens, regions and images made for the frame being
+        /// painted. They are disposed once it is shown, or with the next frame if it failed.
+        /// </summary>
+        private List<IDisposable> FrameResources = new List<IDisposable>();
 
         private Pulseoximeter mPulseoximeter = new Pulseoximeter();
         private EKG mEKG = new EKG();
@@ -489,7 +495,7 @@ namespace PatientMonitor
 
                 string Graph1Name = input[0].input.GetDataChannelName(Graph1Channel);
 
-                GraphSettingsDialogReturn dReturn = GraphSettingsDialog.ShowGraphPropertiesDialog(this.PointToScreen(e.Location), new Size(Graph1Rectangle.Width, Graph2Rectangle.Width), input[0].input.GraphProperties[Graph1Channel], Graph1Name);
+                GraphSettingsDialogReturn dReturn = GraphSettingsDialog.ShowGraphPropertiesDialog(this.PointToScreen(e.Location), new Size(Graph1Rectangle.Width, Graph1Rectangle.Width), input[0].input.GraphProperties[Graph1Channel], Graph1Name);
 
                 // Properties go back into the current input's channel before any source change, so
                 // edits apply to the old trace.
@@ -791,12 +797,14 @@ namespace PatientMonitor
             switch (source)
             {
                 case PulseSource.EKG:
-                    g.FillEllipse(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), EKGHeartBeatSymbol);
+                    using (SolidBrush brush = new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor))
+                        g.FillEllipse(brush, EKGHeartBeatSymbol);
                     EKGHeartBeatSymbolVisible = true;
                     break;
 
                 case PulseSource.Pleth:
-                    g.FillEllipse(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), PlethHeartBeatSymbol);
+                    using (SolidBrush brush = new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor))
+                        g.FillEllipse(brush, PlethHeartBeatSymbol);
                     PlethHeartBeatSymbolVisible = true;
                     break;
             }
@@ -825,27 +833,39 @@ namespace PatientMonitor
             switch (source)
             {
                 case PulseSource.EKG:
-                    g.FillEllipse(new SolidBrush(globalPreferences.BackgroundColor), EKGHeartBeatSymbol);
+                    using (SolidBrush brush = new SolidBrush(globalPreferences.BackgroundColor))
+                        g.FillEllipse(brush, EKGHeartBeatSymbol);
                     EKGHeartBeatSymbolVisible = false;
                     break;
 
                 case PulseSource.Pleth:
-                    g.FillEllipse(new SolidBrush(globalPreferences.BackgroundColor), PlethHeartBeatSymbol);
+                    using (SolidBrush brush = new SolidBrush(globalPreferences.BackgroundColor))
+                        g.FillEllipse(brush, PlethHeartBeatSymbol);
                     PlethHeartBeatSymbolVisible = false;
                     break;
             }
+            g.Dispose();
         }
 
         private void refreshTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            switch (globalPreferences.currentView)
+            try
             {
-                case 1:
-                    PaintView1();
-                    break;
-                case 2:
-                    PaintView2();
-                    break;
+                switch (globalPreferences.currentView)
+                {
+                    case 1:
+                        PaintView1();
+                        break;
+                    case 2:
+                        PaintView2();
+                        break;
+                }
+            }
+            catch
+            {
+                // A frame that fails is dropped. Only the paint that set the flag gets this far,
+                // so it clears the flag for the next frame.
+                IsRefreshing = false;
             }
         }
 
@@ -1047,14 +1067,16 @@ namespace PatientMonitor
             {
                 case 1:
                     PaintView1_Initialize();
-                    PaintView1();
                     break;
 
                 case 2:
                     PaintView2_Initialize();
-                    PaintView2();
                     break;
             }
+
+            // Painting goes through the refresh timer's handler, which clears the flag of a paint
+            // that throws.
+            refreshTimer_Elapsed(this, null);
         }
 
         /// <summary>
@@ -1090,14 +1112,15 @@ namespace PatientMonitor
 
             PreferencesButton.Location = new Point((int)(0.05 * width), (int)(0.94 * height));
             PreferencesButton.Size = new Size((int)(0.18 * width), (int)(0.05 * height));
-            // Font size is 1.5% of the client height, truncated to whole points.
-            PreferencesButton.Font = new Font("Arial", (int)(0.015 * height), FontStyle.Bold);
+            // Font size is 1.5% of the client height, truncated to whole points, and at least 1
+            // point, so a very low window does not make a font of size 0.
+            PreferencesButton.Font = new Font("Arial", Math.Max(1, (int)(0.015 * height)), FontStyle.Bold);
             ChangeViewButton.Location = new Point((int)(0.735 * width), (int)(0.94 * height));
             ChangeViewButton.Size = new Size((int)(0.105 * width), (int)(0.05 * height));
-            ChangeViewButton.Font = new Font("Arial", (int)(0.015 * height), FontStyle.Bold);
+            ChangeViewButton.Font = new Font("Arial", Math.Max(1, (int)(0.015 * height)), FontStyle.Bold);
             ExitButton.Location = new Point((int)(0.845 * width), (int)(0.94 * height));
             ExitButton.Size = new Size((int)(0.105 * width), (int)(0.05 * height));
-            ExitButton.Font = new Font("Arial", (int)(0.015 * height), FontStyle.Bold);
+            ExitButton.Font = new Font("Arial", Math.Max(1, (int)(0.015 * height)), FontStyle.Bold);
 
             if (!this.Controls.Contains(PreferencesButton))
             {
@@ -1117,17 +1140,20 @@ namespace PatientMonitor
 
         private void PaintView1()
         {
-            // The refresh timer fires on pool threads every 100 ms. This flag drops a frame while
-            // the previous one is still painting. It is a plain bool, so it is not an atomic
-            // guard.
-            if (IsRefreshing == true)
-                return;
+            // The refresh timer fires on pool threads every 100 ms, and a resize paints on the UI
+            // thread. This flag drops a frame while another one is still painting. It is tested
+            // and set under a lock, so only one thread paints at a time.
+            lock (RefreshLock)
+            {
+                if (IsRefreshing == true)
+                    return;
 
-            IsRefreshing = true;
+                IsRefreshing = true;
+            }
 
             BufferedGraphicsContext currentContext = BufferedGraphicsManager.Current;
             // The frame is drawn off-screen and shown in one Render call, which avoids flicker.
-            BufferedGraphics buffer = currentContext.Allocate(this.CreateGraphics(), this.DisplayRectangle);
+            BufferedGraphics buffer = currentContext.Allocate(FrameResource(this.CreateGraphics()), this.DisplayRectangle);
 
             buffer.Graphics.Clear(globalPreferences.BackgroundColor);
 
@@ -1143,11 +1169,11 @@ namespace PatientMonitor
 
             // Plot description
             string Description = globalPreferences.Description.Bed + " - " + globalPreferences.Description.Name + " - " + globalPreferences.Description.Diagnosis;
-            TextRenderer.DrawText(buffer.Graphics, Description, new Font("Arial", (int)(0.02 * height), FontStyle.Bold), DescriptionRectangle, DescriptionColor, TextFormatFlags.VerticalCenter);
-            TextRenderer.DrawText(buffer.Graphics, DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"), new Font("Arial", (int)(0.03 * height), FontStyle.Bold), DateTimeRectangle, DescriptionColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, Description, FrameResource(new Font("Arial", (int)(0.02 * height), FontStyle.Bold)), DescriptionRectangle, DescriptionColor, TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"), FrameResource(new Font("Arial", (int)(0.03 * height), FontStyle.Bold)), DateTimeRectangle, DescriptionColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
 
             // Plot HR
-            TextRenderer.DrawText(buffer.Graphics, "HR", new Font("Arial", (int)(0.04 * height), FontStyle.Bold), new Point((int)(0.05 * width), (int)(0.1 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "HR", FrameResource(new Font("Arial", (int)(0.04 * height), FontStyle.Bold)), new Point((int)(0.05 * width), (int)(0.1 * height)), DescriptionColor);
 
             int pulse = -1;
             string stringValue;
@@ -1170,7 +1196,7 @@ namespace PatientMonitor
                     // reading of -1 (no data) counts as out of limits.
                     if (mEKG.Started == false || mEKG.AlarmLimits[(int)EKGChannel.Pulse].VisualFeedback == false || (pulse > mEKG.AlarmLimits[(int)EKGChannel.Pulse].LowerLimit && pulse < mEKG.AlarmLimits[(int)EKGChannel.Pulse].UpperLimit) || blinkVisible == true)
                     {
-                        TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.18 * height), FontStyle.Bold), new Rectangle((int)(0.02 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, AlignCenter);
+                        TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.18 * height), FontStyle.Bold)), new Rectangle((int)(0.02 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, AlignCenter);
                     }
                     break;
 
@@ -1187,19 +1213,19 @@ namespace PatientMonitor
 
                     if (mPulseoximeter.Enabled == false || mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].VisualFeedback == false || (pulse > mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].LowerLimit && pulse < mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].UpperLimit) || blinkVisible == true)
                     {
-                        TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.18 * height), FontStyle.Bold), new Rectangle((int)(0.02 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, AlignCenter);
+                        TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.18 * height), FontStyle.Bold)), new Rectangle((int)(0.02 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, AlignCenter);
                     }
                     break;
             }
 
             if (PlethHeartBeatSymbolVisible == true)
             {
-                buffer.Graphics.FillEllipse(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), PlethHeartBeatSymbol);
+                buffer.Graphics.FillEllipse(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethHeartBeatSymbol);
             }
 
             if (EKGHeartBeatSymbolVisible == true)
             {
-                buffer.Graphics.FillEllipse(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), EKGHeartBeatSymbol);
+                buffer.Graphics.FillEllipse(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGHeartBeatSymbol);
             }
 
             // The source strip is split into thirds: a "Sources:" label, then EKG, then Pleth. The
@@ -1218,34 +1244,34 @@ namespace PatientMonitor
             BothRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
             BothRect.Size = EKGRect.Size;
 
-            buffer.Graphics.FillRectangle(new SolidBrush(Color.Red), EKGRect);
+            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), EKGRect);
             // Font size is 1% of height in points. On very short windows this truncates to 0.
-            TextRenderer.DrawText(buffer.Graphics, "Sources:", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
             if ((int)globalPreferences.PulseSourceCode == (int)PulseSource.EKG)
             {
-                buffer.Graphics.FillRectangle(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", new Font("Arial", (int)(0.01 * height)), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             if (globalPreferences.PulseSourceCode == PulseSource.Pleth)
             {
-                buffer.Graphics.FillRectangle(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", new Font("Arial", (int)(0.01 * height)), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             // Plot SpO2
-            TextRenderer.DrawText(buffer.Graphics, "SpO2", new Font("Arial", (int)(0.04 * height), FontStyle.Bold), new Point((int)(0.55 * width), (int)(0.1 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "SpO2", FrameResource(new Font("Arial", (int)(0.04 * height), FontStyle.Bold)), new Point((int)(0.55 * width), (int)(0.1 * height)), DescriptionColor);
 
             int SpO2 = -1;
             // -1 stands for "no reading". The "-?-" placeholder is shown for it.
@@ -1261,7 +1287,7 @@ namespace PatientMonitor
 
             if (mPulseoximeter.Enabled == false || mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].VisualFeedback == false || (SpO2 > mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].LowerLimit && SpO2 < mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].UpperLimit) || blinkVisible == true)
             {
-                TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.18 * height), FontStyle.Bold), new Rectangle((int)(0.52 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor, AlignCenter);
+                TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.18 * height), FontStyle.Bold)), new Rectangle((int)(0.52 * width), (int)(0.2 * height), (int)(0.46 * width), (int)(0.4 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor, AlignCenter);
             }
 
             // Plot Graph 1
@@ -1269,6 +1295,7 @@ namespace PatientMonitor
 
             buffer.Render();
             buffer.Dispose();
+            DisposeFrameResources();
 
             IsRefreshing = false;
         }
@@ -1318,13 +1345,13 @@ namespace PatientMonitor
 
             PreferencesButton.Location = new Point((int)(0.76 * width), (int)(0.87 * height));
             PreferencesButton.Size = new Size((int)(0.22 * width), (int)(0.055 * height));
-            PreferencesButton.Font = new Font("Arial", (int)(0.02 * height), FontStyle.Bold);
+            PreferencesButton.Font = new Font("Arial", Math.Max(1, (int)(0.02 * height)), FontStyle.Bold);
             ChangeViewButton.Location = new Point((int)(0.76 * width), (int)(0.935 * height));
             ChangeViewButton.Size = new Size((int)(0.105 * width), (int)(0.055 * height));
-            ChangeViewButton.Font = new Font("Arial", (int)(0.02 * height), FontStyle.Bold);
+            ChangeViewButton.Font = new Font("Arial", Math.Max(1, (int)(0.02 * height)), FontStyle.Bold);
             ExitButton.Location = new Point((int)(0.875 * width), (int)(0.935 * height));
             ExitButton.Size = new Size((int)(0.105 * width), (int)(0.055 * height));
-            ExitButton.Font = new Font("Arial", (int)(0.02 * height), FontStyle.Bold);
+            ExitButton.Font = new Font("Arial", Math.Max(1, (int)(0.02 * height)), FontStyle.Bold);
 
             if (!this.Controls.Contains(PreferencesButton))
             {
@@ -1344,13 +1371,16 @@ namespace PatientMonitor
 
         private void PaintView2()
         {
-            if (IsRefreshing == true)
-                return;
+            lock (RefreshLock)
+            {
+                if (IsRefreshing == true)
+                    return;
 
-            IsRefreshing = true;
+                IsRefreshing = true;
+            }
 
             BufferedGraphicsContext currentContext = BufferedGraphicsManager.Current;
-            BufferedGraphics buffer = currentContext.Allocate(this.CreateGraphics(), this.DisplayRectangle);
+            BufferedGraphics buffer = currentContext.Allocate(FrameResource(this.CreateGraphics()), this.DisplayRectangle);
 
             buffer.Graphics.Clear(globalPreferences.BackgroundColor);
 
@@ -1369,11 +1399,11 @@ namespace PatientMonitor
 
             // Plot description
             string Description = globalPreferences.Description.Bed + " - " + globalPreferences.Description.Name + " - " + globalPreferences.Description.Diagnosis;
-            TextRenderer.DrawText(buffer.Graphics, Description, new Font("Arial", (int)(0.02 * height), FontStyle.Bold), DescriptionRectangle, DescriptionColor, TextFormatFlags.VerticalCenter);
-            TextRenderer.DrawText(buffer.Graphics, DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"), new Font("Arial", (int)(0.02 * height), FontStyle.Bold), DateTimeRectangle, DescriptionColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, Description, FrameResource(new Font("Arial", (int)(0.02 * height), FontStyle.Bold)), DescriptionRectangle, DescriptionColor, TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"), FrameResource(new Font("Arial", (int)(0.02 * height), FontStyle.Bold)), DateTimeRectangle, DescriptionColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
 
             // Plot HR
-            TextRenderer.DrawText(buffer.Graphics, "HR", new Font("Arial", (int)(0.03 * height), FontStyle.Bold), new Point((int)(0.76 * width), (int)(0.06 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "HR", FrameResource(new Font("Arial", (int)(0.03 * height), FontStyle.Bold)), new Point((int)(0.76 * width), (int)(0.06 * height)), DescriptionColor);
 
             int pulse = -1;
             string stringValue;
@@ -1393,7 +1423,7 @@ namespace PatientMonitor
 
                     if (mEKG.Enabled == false || mEKG.AlarmLimits[(int)EKGChannel.Pulse].VisualFeedback == false || (pulse > mEKG.AlarmLimits[(int)EKGChannel.Pulse].LowerLimit && pulse < mEKG.AlarmLimits[(int)EKGChannel.Pulse].UpperLimit) || blinkVisible == true)
                     {
-                        TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.1 * height), FontStyle.Bold), new Rectangle((int)(0.76 * width), (int)(0.094 * height), (int)(0.25 * width), (int)(0.14 * height)), mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                        TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.1 * height), FontStyle.Bold)), new Rectangle((int)(0.76 * width), (int)(0.094 * height), (int)(0.25 * width), (int)(0.14 * height)), mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
                     }
                     break;
 
@@ -1410,19 +1440,19 @@ namespace PatientMonitor
 
                     if (mPulseoximeter.Enabled == false || mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].VisualFeedback == false || (pulse > mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].LowerLimit && pulse < mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Pulse].UpperLimit) || blinkVisible == true)
                     {
-                        TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.1 * height), FontStyle.Bold), new Rectangle((int)(0.76 * width), (int)(0.094 * height), (int)(0.25 * width), (int)(0.14 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                        TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.1 * height), FontStyle.Bold)), new Rectangle((int)(0.76 * width), (int)(0.094 * height), (int)(0.25 * width), (int)(0.14 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
                     }
                     break;
             }
 
             if (PlethHeartBeatSymbolVisible == true)
             {
-                buffer.Graphics.FillEllipse(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), PlethHeartBeatSymbol);
+                buffer.Graphics.FillEllipse(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethHeartBeatSymbol);
             }
 
             if (EKGHeartBeatSymbolVisible == true)
             {
-                buffer.Graphics.FillEllipse(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), EKGHeartBeatSymbol);
+                buffer.Graphics.FillEllipse(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGHeartBeatSymbol);
             }
 
             Rectangle EKGRect = new Rectangle();
@@ -1438,39 +1468,39 @@ namespace PatientMonitor
             BothRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
             BothRect.Size = EKGRect.Size;
 
-            buffer.Graphics.FillRectangle(new SolidBrush(Color.Red), EKGRect);
-            TextRenderer.DrawText(buffer.Graphics, "Sources:", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), EKGRect);
+            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
             if ((int)globalPreferences.PulseSourceCode == (int)PulseSource.EKG)
             {
-                buffer.Graphics.FillRectangle(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", new Font("Arial", (int)(0.01 * height)), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             if (globalPreferences.PulseSourceCode == PulseSource.Pleth)
             {
-                buffer.Graphics.FillRectangle(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", new Font("Arial", (int)(0.01 * height), FontStyle.Bold), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", new Font("Arial", (int)(0.01 * height)), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             // Plot SpO2
-            TextRenderer.DrawText(buffer.Graphics, "SpO2", new Font("Arial", (int)(0.03 * height), FontStyle.Bold), new Point((int)(0.76 * width), (int)(0.26 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "SpO2", FrameResource(new Font("Arial", (int)(0.03 * height), FontStyle.Bold)), new Point((int)(0.76 * width), (int)(0.26 * height)), DescriptionColor);
 
             // The minimum SpO2 is printed with its timestamp. The value and time come straight
             // from GetMinSpO2.
             DataPoint SpO2min = mPulseoximeter.GetMinSpO2();
             string minText = "Min:   " + SpO2min.Value + "\n" + SpO2min.Timestamp.ToString("dd-MM-yyyy HH:mm:ss");
-            TextRenderer.DrawText(buffer.Graphics, minText, new Font("Arial", (int)(0.015 * height)), new Point((int)(0.85 * width), (int)(0.263 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor);
+            TextRenderer.DrawText(buffer.Graphics, minText, FrameResource(new Font("Arial", (int)(0.015 * height))), new Point((int)(0.85 * width), (int)(0.263 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor);
 
             int SpO2 = -1;
             if (mPulseoximeter.Started && mPulseoximeter.HasData((int)PulseoximeterChannel.Saturation))
@@ -1485,11 +1515,11 @@ namespace PatientMonitor
 
             if (mPulseoximeter.Started == false || mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].VisualFeedback == false || (SpO2 > mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].LowerLimit && SpO2 < mPulseoximeter.AlarmLimits[(int)PulseoximeterChannel.Saturation].UpperLimit) || blinkVisible == true)
             {
-                TextRenderer.DrawText(buffer.Graphics, stringValue, new Font("Arial", (int)(0.1 * height), FontStyle.Bold), new Rectangle((int)(0.76 * width), (int)(0.326 * height), (int)(0.25 * width), (int)(0.14 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(buffer.Graphics, stringValue, FrameResource(new Font("Arial", (int)(0.1 * height), FontStyle.Bold)), new Rectangle((int)(0.76 * width), (int)(0.326 * height), (int)(0.25 * width), (int)(0.14 * height)), mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Saturation].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
             }
 
             // Plot Blood Pressure
-            TextRenderer.DrawText(buffer.Graphics, "PR", new Font("Arial", (int)(0.025 * height), FontStyle.Bold), new Point((int)(0.76 * width), (int)(0.49 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "PR", FrameResource(new Font("Arial", (int)(0.025 * height), FontStyle.Bold)), new Point((int)(0.76 * width), (int)(0.49 * height)), DescriptionColor);
 
             int systolicPressure = -1;
             int diastolicPressure = -1;
@@ -1522,21 +1552,21 @@ namespace PatientMonitor
 
             if (mManometer.Started == false || mManometer.AlarmLimits[(int)ManometerChannel.Systolic].VisualFeedback == false || (systolicPressure > mManometer.AlarmLimits[(int)ManometerChannel.Systolic].LowerLimit && systolicPressure < mManometer.AlarmLimits[(int)ManometerChannel.Systolic].UpperLimit) || blinkVisible == true)
             {
-                TextRenderer.DrawText(buffer.Graphics, stringSystolicPressure, new Font("Arial", (int)(0.05 * height), FontStyle.Bold), new Rectangle((int)(0.76 * width), (int)(0.54 * height), (int)(0.16 * width), (int)(0.12 * height)), PressureColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(buffer.Graphics, stringSystolicPressure, FrameResource(new Font("Arial", (int)(0.05 * height), FontStyle.Bold)), new Rectangle((int)(0.76 * width), (int)(0.54 * height), (int)(0.16 * width), (int)(0.12 * height)), PressureColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
             }
 
             if (stringDiastolicPressure != "-?-")
             {
-                TextRenderer.DrawText(buffer.Graphics, "/", new Font("Arial", (int)(0.05 * height), FontStyle.Bold), new Rectangle((int)(0.89 * width), (int)(0.54 * height), (int)(0.05 * width), (int)(0.12 * height)), mManometer.GraphProperties[(int)ManometerChannel.Systolic].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(buffer.Graphics, "/", FrameResource(new Font("Arial", (int)(0.05 * height), FontStyle.Bold)), new Rectangle((int)(0.89 * width), (int)(0.54 * height), (int)(0.05 * width), (int)(0.12 * height)), mManometer.GraphProperties[(int)ManometerChannel.Systolic].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
             }
 
             if (mManometer.Started == false || mManometer.AlarmLimits[(int)ManometerChannel.Diastolic].VisualFeedback == false || (diastolicPressure > mManometer.AlarmLimits[(int)ManometerChannel.Diastolic].LowerLimit && diastolicPressure < mManometer.AlarmLimits[(int)ManometerChannel.Diastolic].UpperLimit) || blinkVisible == true)
             {
-                TextRenderer.DrawText(buffer.Graphics, stringDiastolicPressure, new Font("Arial", (int)(0.05 * height), FontStyle.Bold), new Rectangle((int)(0.85 * width), (int)(0.54 * height), (int)(0.16 * width), (int)(0.12 * height)), mManometer.GraphProperties[(int)ManometerChannel.Diastolic].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(buffer.Graphics, stringDiastolicPressure, FrameResource(new Font("Arial", (int)(0.05 * height), FontStyle.Bold)), new Rectangle((int)(0.85 * width), (int)(0.54 * height), (int)(0.16 * width), (int)(0.12 * height)), mManometer.GraphProperties[(int)ManometerChannel.Diastolic].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
             }
 
             // Plot Temperature
-            TextRenderer.DrawText(buffer.Graphics, "Temp", new Font("Arial", (int)(0.03 * height), FontStyle.Bold), new Point((int)(0.76 * width), (int)(0.68 * height)), DescriptionColor);
+            TextRenderer.DrawText(buffer.Graphics, "Temp", FrameResource(new Font("Arial", (int)(0.03 * height), FontStyle.Bold)), new Point((int)(0.76 * width), (int)(0.68 * height)), DescriptionColor);
 
             double temperature = -1;
             string stringTemperature;
@@ -1556,7 +1586,7 @@ namespace PatientMonitor
             // value test uses Started.
             if (mThermometer.Enabled == false || mThermometer.AlarmLimits[(int)ThermometerChannel.Temperature].VisualFeedback == false || (temperature > mThermometer.AlarmLimits[(int)ThermometerChannel.Temperature].LowerLimit && temperature < mThermometer.AlarmLimits[(int)ThermometerChannel.Temperature].UpperLimit) || blinkVisible == true)
             {
-                TextRenderer.DrawText(buffer.Graphics, stringTemperature, new Font("Arial", (int)(0.05 * height), FontStyle.Bold), new Rectangle((int)(0.76 * width), (int)(0.74 * height), (int)(0.25 * width), (int)(0.12 * height)), mThermometer.GraphProperties[(int)ThermometerChannel.Temperature].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(buffer.Graphics, stringTemperature, FrameResource(new Font("Arial", (int)(0.05 * height), FontStyle.Bold)), new Rectangle((int)(0.76 * width), (int)(0.74 * height), (int)(0.25 * width), (int)(0.12 * height)), mThermometer.GraphProperties[(int)ThermometerChannel.Temperature].GraphColor, TextFormatFlags.Right | TextFormatFlags.SingleLine);
             }
 
             // Plot Graph 1
@@ -1570,6 +1600,7 @@ namespace PatientMonitor
 
             buffer.Render();
             buffer.Dispose();
+            DisposeFrameResources();
 
             IsRefreshing = false;
         }
@@ -1593,7 +1624,7 @@ namespace PatientMonitor
 
             // Drawing is clipped to this graph's rectangle so the wrap segments and labels cannot
             // spill into neighbouring panels. The clip is reset to the whole form at the end.
-            buffer.Graphics.Clip = new System.Drawing.Region(GraphArea);
+            buffer.Graphics.Clip = FrameResource(new System.Drawing.Region(GraphArea));
             GraphViewProperties GraphProperties1 = input.GraphProperties[channel];
 
             int top = GraphArea.Y;
@@ -1613,11 +1644,11 @@ namespace PatientMonitor
 
             if (GraphProperties1.Gridlines == true)
             {
-                GraphBackgroundBrush = new HatchBrush(HatchStyle.Cross, Color.LightGray, GraphProperties1.BackgroundColor);
+                GraphBackgroundBrush = FrameResource(new HatchBrush(HatchStyle.Cross, Color.LightGray, GraphProperties1.BackgroundColor));
             }
             else
             {
-                GraphBackgroundBrush = new SolidBrush(GraphProperties1.BackgroundColor);
+                GraphBackgroundBrush = FrameResource(new SolidBrush(GraphProperties1.BackgroundColor));
             }
 
             buffer.Graphics.FillRectangle(GraphBackgroundBrush, new Rectangle(left, top, GraphArea.Width - (int)(0.5 * GraphArea.Height), GraphArea.Height));
@@ -1756,7 +1787,7 @@ namespace PatientMonitor
 
                     // Tension 0 makes the curve a polygon, so the fill follows the samples
                     // exactly.
-                    buffer.Graphics.FillClosedCurve(new SolidBrush(GraphProperties1.GraphColor), points1, FillMode.Alternate, 0f);
+                    buffer.Graphics.FillClosedCurve(FrameResource(new SolidBrush(GraphProperties1.GraphColor)), points1, FillMode.Alternate, 0f);
                 }
                 else
                 {
@@ -1778,27 +1809,27 @@ namespace PatientMonitor
 
                     // A curve needs at least two points, so each segment is drawn only when it has
                     // more than one point.
-                    if ((n - boundaryPoint) > 1) buffer.Graphics.DrawCurve(new Pen(GraphProperties1.GraphColor, 2), pointsA, 0);
-                    if ((boundaryPoint) > 1) buffer.Graphics.DrawCurve(new Pen(GraphProperties1.GraphColor, 2), pointsB, 0);
+                    if ((n - boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(GraphProperties1.GraphColor, 2)), pointsA, 0);
+                    if ((boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(GraphProperties1.GraphColor, 2)), pointsB, 0);
                 }
 
                 if (zeroLine >= top && zeroLine <= bottom)
                 {
-                    buffer.Graphics.DrawLine(new Pen(GraphZeroLineColor, 2), left, zeroLine, right, zeroLine);
-                    TextRenderer.DrawText(buffer.Graphics, (0.0).ToString("F1"), new Font("Arial", (int)(0.08 * GraphArea.Height)), new Point(left, zeroLine - (int)(0.1 * GraphArea.Height)), Color.White);
+                    buffer.Graphics.DrawLine(FrameResource(new Pen(GraphZeroLineColor, 2)), left, zeroLine, right, zeroLine);
+                    TextRenderer.DrawText(buffer.Graphics, (0.0).ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, zeroLine - (int)(0.1 * GraphArea.Height)), Color.White);
                 }
 
                 // The Maximum label is drawn only when it would not overlap the "0.0" label, which
                 // sits 10% of the height above the zero row. The Minimum check below does the
                 // same.
                 if (Math.Abs(zeroLine - (int)(0.1 * GraphArea.Height) - top) > (int)(0.1 * GraphArea.Height))
-                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Maximum.ToString("F1"), new Font("Arial", (int)(0.08 * GraphArea.Height)), new Point(left, top), Color.White);
+                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Maximum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, top), Color.White);
 
                 if (Math.Abs(bottom - (zeroLine - (int)(0.1 * GraphArea.Height))) > (int)(0.1 * GraphArea.Height))
-                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Minimum.ToString("F1"), new Font("Arial", (int)(0.08 * GraphArea.Height)), new Point(left, bottom - (int)(0.1 * GraphArea.Height)), Color.White);
+                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Minimum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, bottom - (int)(0.1 * GraphArea.Height)), Color.White);
 
                 // This red vertical line is the sweep cursor.
-                buffer.Graphics.DrawLine(new Pen(Color.Red, 2), firstX, top, firstX, bottom);
+                buffer.Graphics.DrawLine(FrameResource(new Pen(Color.Red, 2)), firstX, top, firstX, bottom);
 
                 // Unless the user fixed the scale, the auto-scale only widens: Minimum and Maximum
                 // grow to take in the extremes seen, and never shrink back. The write goes through
@@ -1808,20 +1839,38 @@ namespace PatientMonitor
             }
             else
             {
-                TextRenderer.DrawText(buffer.Graphics, "Waiting for data...", new Font("Arial", (int)(0.1 * GraphArea.Height)), GraphArea, GraphProperties1.GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(buffer.Graphics, "Waiting for data...", FrameResource(new Font("Arial", (int)(0.1 * GraphArea.Height))), GraphArea, GraphProperties1.GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             Rectangle PlayButton = new Rectangle((int)(GraphArea.X + GraphArea.Width - 0.45 * GraphArea.Height), (int)(GraphArea.Y + 0.07 * GraphArea.Height), (int)(0.4 * GraphArea.Height), (int)(0.4 * GraphArea.Height));
             Rectangle TapeButton = new Rectangle((int)(GraphArea.Width + GraphArea.X - 0.45 * GraphArea.Height), (int)(GraphArea.Y + 0.53 * GraphArea.Height), (int)(0.4 * GraphArea.Height), (int)(0.4 * GraphArea.Height));
 
-            // The images are loaded from disk on every repaint of every graph. A missing file
-            // throws here, on the timer thread.
-            Image pauseButtonImage = GraphProperties1.Paused == true ? System.Drawing.Image.FromFile("obj/images/pause_active.png") : Image.FromFile("obj/images/pause_inactive.png");
+            // The images are loaded from disk on every repaint of every graph, and disposed with
+            // the frame. A missing file throws here, on the timer thread.
+            Image pauseButtonImage = FrameResource(GraphProperties1.Paused == true ? System.Drawing.Image.FromFile("obj/images/pause_active.png") : Image.FromFile("obj/images/pause_inactive.png"));
 
             buffer.Graphics.DrawImage(pauseButtonImage, PlayButton);
-            buffer.Graphics.DrawImage(System.Drawing.Image.FromFile("obj/images/tape.png"), TapeButton);
+            buffer.Graphics.DrawImage(FrameResource(System.Drawing.Image.FromFile("obj/images/tape.png")), TapeButton);
 
-            buffer.Graphics.Clip = new System.Drawing.Region(this.DisplayRectangle);
+            buffer.Graphics.Clip = FrameResource(new System.Drawing.Region(this.DisplayRectangle));
+        }
+
+        /// <summary>
+        /// Keeps what a frame makes in FrameResources and hands it on.
+        /// </summary>
+        private T FrameResource<T>(T resource) where T : IDisposable
+        {
+            FrameResources.Add(resource);
+            return resource;
+        }
+
+        private void DisposeFrameResources()
+        {
+            foreach (IDisposable resource in FrameResources)
+            {
+                resource.Dispose();
+            }
+            FrameResources.Clear();
         }
 
         /// <summary>

@@ -68,6 +68,14 @@ namespace PatientMonitor.Tests
             Assert.False(Get<Rectangle>(form, "Graph4Rectangle").IsEmpty || Get<Rectangle>(form, "TemperatureRectangle").IsEmpty);
             // The shipped settings give the traces and numbers their colours.
             Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), Get<EKG>(form, "mEKG").GraphProperties[0].GraphColor.ToArgb());
+
+            // Frames that fail, here for a missing image, do not stop the frames after them.
+            File.Move("obj/images/tape.png", "tape.png");
+            System.Threading.Thread.Sleep(300);
+            File.Move("tape.png", "obj/images/tape.png");
+            Get<System.Timers.Timer>(form, "refreshTimer").Stop();
+            System.Threading.Thread.Sleep(300);
+            Assert.False(Get<bool>(form, "IsRefreshing"));
         }
 
         [Fact]
