@@ -10,21 +10,21 @@ namespace PatientMonitor
     /// </summary>
     public struct AlarmSettings
     {
-        private double iLowerLimit;
-        private double iUpperLimit;
+        private double dLowerLimit;
+        private double dUpperLimit;
         private bool bAudioFeedback;
         private bool bVisualFeedback;
 
         public double LowerLimit
         {
-            get { return iLowerLimit; }
-            set { iLowerLimit = value; }
+            get { return dLowerLimit; }
+            set { dLowerLimit = value; }
         }
 
         public double UpperLimit
         {
-            get { return iUpperLimit; }
-            set { iUpperLimit = value; }
+            get { return dUpperLimit; }
+            set { dUpperLimit = value; }
         }
 
         public bool AudioFeedback

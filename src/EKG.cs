@@ -70,8 +70,8 @@ namespace PatientMonitor
         {
             // When already retrieving, no second thread is started; a running simulation is
             // stopped first.
-            if (bStarted && (!iSimulating)) { return true; }                         // Verify if data is flowing
-            if (iSimulating) { StopSimulation(); }                                   // Verify that we are not Simulating Data
+            if (bStarted && (!bSimulating)) { return true; }                         // Verify if data is flowing
+            if (bSimulating) { StopSimulation(); }                                   // Verify that we are not Simulating Data
 
             workerThread = new Thread(RetrieveData);
             // IsAlive is read right after Start, so a thread that has already finished reports
@@ -87,7 +87,7 @@ namespace PatientMonitor
             // Verify if retrieving is happening
             if (!bStarted) { return true; }
             // Verify if we are just simulating
-            if (iSimulating) { return StopSimulation(); }
+            if (bSimulating) { return StopSimulation(); }
 
             // The busy loop blocks the caller until the worker has exited.
             workerThread.Abort();

@@ -22,7 +22,7 @@ namespace PatientMonitor
 
         // Worker thread for simulation, read-only!
         protected string ConfigurationFile;
-        protected bool iSimulating;
+        protected bool bSimulating;
         protected Thread workerThread;
         protected System.Random DataGenerator;
         protected int SamplingTime;                      // Time between new data samples
@@ -82,7 +82,7 @@ namespace PatientMonitor
         {
             get
             {
-                return iSimulating;
+                return bSimulating;
             }
         }
 
@@ -170,12 +170,12 @@ namespace PatientMonitor
         public virtual bool Start()
         {
             //If already started, do nothing
-            if (bStarted && !iSimulating)
+            if (bStarted && !bSimulating)
             {
                 return true;
             }
             //If started with simulation, stop simulation first
-            else if (iSimulating)
+            else if (bSimulating)
             {
                 StopSimulation();
             }
@@ -196,7 +196,7 @@ namespace PatientMonitor
                 return true;
             }
             //If stopped with simulation, abort simulation first
-            else if (iSimulating)
+            else if (bSimulating)
             {
                 return this.StopSimulation();
             }
@@ -211,12 +211,12 @@ namespace PatientMonitor
         public virtual bool StartSimulation()
         {
             //If not started when not simulating, do nothing
-            if (bStarted && !iSimulating)
+            if (bStarted && !bSimulating)
             {
                 return false;
             }
             //If already simulating, do nothing
-            else if (iSimulating)
+            else if (bSimulating)
             {
                 return true;
             }
@@ -229,14 +229,14 @@ namespace PatientMonitor
             bStarted = workerThread.IsAlive;
             // Started reflects whether the thread actually came up, while IsSimulating is set
             // either way.
-            iSimulating = true;
+            bSimulating = true;
 
             return workerThread.IsAlive;
         }
         public virtual bool StopSimulation()
         {
             //Abort the workerThread
-            if (bStarted && iSimulating)
+            if (bStarted && bSimulating)
             {
                 // Abort raises ThreadAbortException inside SimulateData; the spin below waits for
                 // the thread to end before the flags are cleared.
@@ -245,7 +245,7 @@ namespace PatientMonitor
                 while (workerThread.IsAlive) ;
                 //Reset parameters
                 bStarted = false;
-                iSimulating = false;
+                bSimulating = false;
             }
             return true;
         }
