@@ -9,16 +9,10 @@ namespace PatientMonitor
         EKG = 0, Pulse = 1
     }
 
-    // Pulseoximeter, as the form names its channels
+    // Pulseoximeter: the plethysmograph, the oxygen saturation and the beat times of the pulse
     public enum PulseoximeterChannel
     {
         Plethysmograph = 0, Saturation = 1, Pulse = 2
-    }
-
-    // Pulseoximeter, as the Pulseoximeter class names its channels: the same indices
-    public enum PulseoxChannels
-    {
-        PLETH = PulseoximeterChannel.Plethysmograph, SPO2 = PulseoximeterChannel.Saturation, BPM = PulseoximeterChannel.Pulse
     }
 
     // Manometer: systolic and diastolic blood pressure

@@ -41,18 +41,18 @@ namespace PatientMonitor
             InitializeLists();
 
             //Set name of every datachannel
-            DataChannelNames[(int)PulseoxChannels.PLETH] = "Pleth";
-            DataChannelNames[(int)PulseoxChannels.SPO2] = "SpO2";
-            DataChannelNames[(int)PulseoxChannels.BPM] = "Pulse";
+            DataChannelNames[(int)PulseoximeterChannel.Plethysmograph] = "Pleth";
+            DataChannelNames[(int)PulseoximeterChannel.Saturation] = "SpO2";
+            DataChannelNames[(int)PulseoximeterChannel.Pulse] = "Pulse";
 
             //Set sampling time (ms) for a datapoint 
             SamplingTime = 100;
 
             //Set the history sizes of the datachannels
-            HistoryCapacity[(int)PulseoxChannels.PLETH] = 3600;
+            HistoryCapacity[(int)PulseoximeterChannel.Plethysmograph] = 3600;
             // 600 s at 10 samples per second gives 6000 samples.
-            HistoryCapacity[(int)PulseoxChannels.SPO2] = (int)(600 * (1000.0 / SamplingTime));
-            HistoryCapacity[(int)PulseoxChannels.BPM] = 7200;
+            HistoryCapacity[(int)PulseoximeterChannel.Saturation] = (int)(600 * (1000.0 / SamplingTime));
+            HistoryCapacity[(int)PulseoximeterChannel.Pulse] = 7200;
 
             CreateConfigurationFile();
             // Runs after the defaults so file values win, including channel names from the
@@ -79,7 +79,7 @@ namespace PatientMonitor
                 DataPoint newData = new DataPoint(PLETH);
 
                 //Add the new datapoint to the list
-                History[(int)PulseoxChannels.PLETH].Add(newData);
+                History[(int)PulseoximeterChannel.Plethysmograph].Add(newData);
 
                 //Calculate "BPM": Triggers every time the value passes the upper limit of (almost) 100% SpO2 value
                 if (Counter > 10)
@@ -87,22 +87,22 @@ namespace PatientMonitor
                     // The first 11 samples, about 1.1 s, pass before beats are detected.
                     if (PLETH >= threshold)
                     {
-                        DataPoint lastData = History[(int)PulseoxChannels.PLETH][History[(int)PulseoxChannels.PLETH].Count - 1];
+                        DataPoint lastData = History[(int)PulseoximeterChannel.Plethysmograph][History[(int)PulseoximeterChannel.Plethysmograph].Count - 1];
                         if (lastData.Value >= threshold && !over_threshold)
                         {
                             // Pulse entries are stopwatch milliseconds since the first beat, so
                             // two entries differ by the time between beats.
-                            if (History[(int)PulseoxChannels.BPM].Count == 0)
+                            if (History[(int)PulseoximeterChannel.Pulse].Count == 0)
                             {
                                 //Start the stop watch that measures time between to pulses
                                 stopwatch.Start();
-                                History[(int)PulseoxChannels.BPM].Add(new DataPoint(0));
+                                History[(int)PulseoximeterChannel.Pulse].Add(new DataPoint(0));
                             }
-                            else if (stopwatch.ElapsedMilliseconds - History[(int)PulseoxChannels.BPM][History[(int)PulseoxChannels.BPM].Count - 1].Value > 100)
+                            else if (stopwatch.ElapsedMilliseconds - History[(int)PulseoximeterChannel.Pulse][History[(int)PulseoximeterChannel.Pulse].Count - 1].Value > 100)
                             {
                                 //Store time between two subsequent pulses in milliseconds,
-                                //so bpm = 60,000/History[(int)PulseoxChannels.BPM][History[(int)PulseoxChannels.BPM].Count-1].Value
-                                History[(int)PulseoxChannels.BPM].Add(new DataPoint(stopwatch.ElapsedMilliseconds));
+                                //so bpm = 60,000/History[(int)PulseoximeterChannel.Pulse][History[(int)PulseoximeterChannel.Pulse].Count-1].Value
+                                History[(int)PulseoximeterChannel.Pulse].Add(new DataPoint(stopwatch.ElapsedMilliseconds));
                                 // Reached only when over 100 ms passed since the stored beat;
                                 // PulseBeatDetected is raised without a null check, so a handler
                                 // must be attached.
@@ -115,7 +115,7 @@ namespace PatientMonitor
                     }
                     if (PLETH < threshold)
                     {
-                        DataPoint lastData = History[(int)PulseoxChannels.PLETH][History[(int)PulseoxChannels.PLETH].Count - 1];
+                        DataPoint lastData = History[(int)PulseoximeterChannel.Plethysmograph][History[(int)PulseoximeterChannel.Plethysmograph].Count - 1];
                         if (lastData.Value < threshold)
                         {
                             over_threshold = false;
@@ -129,9 +129,9 @@ namespace PatientMonitor
                     // Runs when Counter is a multiple of 10, once per second, starting with 95 on
                     // the first sample.
                     int newSPO2 = 95;
-                    if (History[(int)PulseoxChannels.SPO2].Count > 0)
+                    if (History[(int)PulseoximeterChannel.Saturation].Count > 0)
                     {
-                        int lastSPO2 = (int)History[(int)PulseoxChannels.SPO2][History[(int)PulseoxChannels.SPO2].Count - 1].Value;
+                        int lastSPO2 = (int)History[(int)PulseoximeterChannel.Saturation][History[(int)PulseoximeterChannel.Saturation].Count - 1].Value;
                         // Next(-1, 2) yields -1, 0 or 1: a random walk clamped to 0..100.
                         int variance = DataGenerator.Next(-1, 2);
                         newSPO2 = lastSPO2 + variance;
@@ -153,7 +153,7 @@ namespace PatientMonitor
                         Sp02Min.Timestamp = DateTime.Now;
                     }
 
-                    History[(int)PulseoxChannels.SPO2].Add(new DataPoint(newSPO2));
+                    History[(int)PulseoximeterChannel.Saturation].Add(new DataPoint(newSPO2));
                 }
 
                 //Sleep until the next sample needs to be created
@@ -194,10 +194,10 @@ namespace PatientMonitor
                 return 0;
             }
             //For the PulseSpO2 unit, SpO2 and PLETH are taken literally as measurement values
-            switch ((PulseoxChannels)channel)
+            switch ((PulseoximeterChannel)channel)
             {
-                case PulseoxChannels.PLETH:
-                case PulseoxChannels.SPO2:
+                case PulseoximeterChannel.Plethysmograph:
+                case PulseoximeterChannel.Saturation:
                     if (this.History[channel].Count > 0)
                     {
                         ChannelHasData[channel] = true;
@@ -208,23 +208,23 @@ namespace PatientMonitor
                 default:
                     //For Pulse, we need to measure the time between samples and return the pulse using the formula:
                     //60,000ms/measured time between subsequent pulses
-                    int y = 0;
-                    double x = 0;
-                    int size = History[(int)PulseoxChannels.BPM].Count;
+                    int value = 0;
+                    double pulse = 0;
+                    int size = History[(int)PulseoximeterChannel.Pulse].Count;
                     // Needs five beat times. Spans of one to four intervals give four rate
                     // estimates weighted 0.1 to 0.4; beats every 1000 ms give 6 + 12 + 18 + 24 =
                     // 60 per minute.
                     if (size > 4)
                     {
                         //Calculate coherence
-                        x = 6000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 2].Value);
-                        x += 24000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 3].Value);
-                        x += 54000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 4].Value);
-                        x += 96000 / (History[(int)PulseoxChannels.BPM][size - 1].Value - History[(int)PulseoxChannels.BPM][size - 5].Value);
-                        y = (int)(x);
+                        pulse = 6000 / (History[(int)PulseoximeterChannel.Pulse][size - 1].Value - History[(int)PulseoximeterChannel.Pulse][size - 2].Value);
+                        pulse += 24000 / (History[(int)PulseoximeterChannel.Pulse][size - 1].Value - History[(int)PulseoximeterChannel.Pulse][size - 3].Value);
+                        pulse += 54000 / (History[(int)PulseoximeterChannel.Pulse][size - 1].Value - History[(int)PulseoximeterChannel.Pulse][size - 4].Value);
+                        pulse += 96000 / (History[(int)PulseoximeterChannel.Pulse][size - 1].Value - History[(int)PulseoximeterChannel.Pulse][size - 5].Value);
+                        value = (int)pulse;
                         ChannelHasData[channel] = true;
                     }
-                    return y;
+                    return value;
             }
         }
     }

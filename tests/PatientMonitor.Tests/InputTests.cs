@@ -103,7 +103,7 @@ namespace PatientMonitor.Tests
         public void PulseNeedsFiveBeatsAndWeighsTheLastFourIntervals()
         {
             Input[] inputs = { new EKG(), new Pulseoximeter() };
-            int[] pulseChannels = { (int)EKGChannel.Pulse, (int)PulseoxChannels.BPM };
+            int[] pulseChannels = { (int)EKGChannel.Pulse, (int)PulseoximeterChannel.Pulse };
             for (int n = 0; n < inputs.Length; n++)
             {
                 List<DataPoint> beats = History(inputs[n])[pulseChannels[n]];
@@ -229,11 +229,11 @@ namespace PatientMonitor.Tests
 
             Assert.Contains(ekg.Read((int)EKGChannel.EKG), new[] { 0.0, 100.0 });
             Assert.InRange(ekg.Read((int)EKGChannel.Pulse), 50, 80);
-            Assert.InRange(oximeter.Read((int)PulseoxChannels.PLETH), 0, 100);
-            double saturation = oximeter.Read((int)PulseoxChannels.SPO2);
+            Assert.InRange(oximeter.Read((int)PulseoximeterChannel.Plethysmograph), 0, 100);
+            double saturation = oximeter.Read((int)PulseoximeterChannel.Saturation);
             Assert.InRange(saturation, 88, 100);
             Assert.InRange(oximeter.GetMinSpO2().Value, 88, saturation);
-            Assert.InRange(oximeter.Read((int)PulseoxChannels.BPM), 50, 80);
+            Assert.InRange(oximeter.Read((int)PulseoximeterChannel.Pulse), 50, 80);
             Assert.InRange(manometer.Read((int)ManometerChannel.Systolic), 104, 116);
             Assert.InRange(manometer.Read((int)ManometerChannel.Diastolic), 54, 66);
             Assert.InRange(thermometer.Read((int)ThermometerChannel.Temperature), 36.5, 37.5);
