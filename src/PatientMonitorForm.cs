@@ -190,9 +190,9 @@ namespace PatientMonitor
             // { View 1 # of graphs } { View 2 # of graphs } ...
             int[][] views = { new int[] { 1 }, new int[] { 4 } };
 
-            if (views.Length != 2) throw new IndexOutOfRangeException();
+            if (views.Length != Preferences.Views) throw new IndexOutOfRangeException();
 
-            for (int i = 1; i <= 2; i++)
+            for (int i = 1; i <= Preferences.Views; i++)
             {
                 // total # of graphs on current view
                 for (int j = 0; j < views[i - 1][0]; j++)
@@ -219,46 +219,44 @@ namespace PatientMonitor
                     {
                         case "ekg":
                             GraphIn.input = mEKG;
-                            GraphIn.channel = 0;
+                            GraphIn.channel = (int)EKGChannel.EKG;
                             break;
 
                         case "pulse":
                             GraphIn.input = mPulseoximeter;
-                            // On the pulse oximeter, "pulse" maps to channel 2, "pleth" to 0 and
-                            // "spo2" to 1.
-                            GraphIn.channel = 2;
+                            GraphIn.channel = (int)PulseoximeterChannel.Pulse;
                             break;
 
                         case "pleth":
                             GraphIn.input = mPulseoximeter;
-                            GraphIn.channel = 0;
+                            GraphIn.channel = (int)PulseoximeterChannel.Plethysmograph;
                             break;
 
                         case "spo2":
                             GraphIn.input = mPulseoximeter;
-                            GraphIn.channel = 1;
+                            GraphIn.channel = (int)PulseoximeterChannel.Saturation;
                             break;
 
                         case "systolic pressure":
                             GraphIn.input = mManometer;
-                            GraphIn.channel = 0;
+                            GraphIn.channel = (int)ManometerChannel.Systolic;
                             break;
 
                         case "diastolic pressure":
                             GraphIn.input = mManometer;
-                            GraphIn.channel = 1;
+                            GraphIn.channel = (int)ManometerChannel.Diastolic;
                             break;
 
                         case "temperature":
                             GraphIn.input = mThermometer;
-                            GraphIn.channel = 0;
+                            GraphIn.channel = (int)ThermometerChannel.Temperature;
                             break;
 
                         // Unknown or empty names show the EKG trace rather than leaving the graph
                         // empty.
                         default:
                             GraphIn.input = mEKG;
-                            GraphIn.channel = 0;
+                            GraphIn.channel = (int)EKGChannel.EKG;
                             break;
                     }
 
@@ -336,7 +334,7 @@ namespace PatientMonitor
             int res = ViewDialog.ShowViewDialog(this.Location, this.Size);
             // Only views 1 and 2 exist. Any other result keeps the current view, but the layout is
             // still rebuilt.
-            if (res > 0 && res <= 2)
+            if (res > 0 && res <= Preferences.Views)
             {
                 globalPreferences.currentView = res;
             }
@@ -811,7 +809,7 @@ namespace PatientMonitor
 
             // Only the chosen pulse source gives the beep. The alarm tone takes over while any
             // alarm is active.
-            if ((int)globalPreferences.PulseSourceCode == (int)source)
+            if (globalPreferences.PulseSourceCode == source)
             {
                 if (globalPreferences.Sounds && !AudioAlarmActivated)
                 {
@@ -880,7 +878,7 @@ namespace PatientMonitor
             if (mPulseoximeter.Enabled)
             {
                 // Look for low and high pulse alarm limits detected by pleth
-                if ((int)globalPreferences.PulseSourceCode == (int)PulseSource.Pleth)
+                if (globalPreferences.PulseSourceCode == PulseSource.Pleth)
                 {
                     // Read happens before HasData. The value is used only when the channel reports
                     // data.
@@ -914,7 +912,7 @@ namespace PatientMonitor
             }
 
             // Look for low and high pulse alarm limits detected by EKG
-            if (mEKG.Enabled && (int)globalPreferences.PulseSourceCode == (int)PulseSource.EKG)
+            if (mEKG.Enabled && globalPreferences.PulseSourceCode == PulseSource.EKG)
             {
                 double pulse = mEKG.Read((int)EKGChannel.Pulse);
                 if (mEKG.HasData((int)EKGChannel.Pulse))
@@ -1229,45 +1227,44 @@ namespace PatientMonitor
             }
 
             // The source strip is split into thirds: a "Sources:" label, then EKG, then Pleth. The
-            // names PlethRect and BothRect do not match what they hold. The click handler uses the
-            // same second and third thirds.
+            // click handler uses the same second and third thirds.
+            Rectangle SourcesRect = new Rectangle();
+            SourcesRect.Location = PulseSourcesRectangle.Location;
+            SourcesRect.Width = PulseSourcesRectangle.Width / 3;
+            SourcesRect.Height = PulseSourcesRectangle.Height;
+
             Rectangle EKGRect = new Rectangle();
-            EKGRect.Location = PulseSourcesRectangle.Location;
-            EKGRect.Width = PulseSourcesRectangle.Width / 3;
-            EKGRect.Height = PulseSourcesRectangle.Height;
+            EKGRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width / 3, PulseSourcesRectangle.Location.Y);
+            EKGRect.Size = SourcesRect.Size;
 
             Rectangle PlethRect = new Rectangle();
-            PlethRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width / 3, PulseSourcesRectangle.Location.Y);
-            PlethRect.Size = EKGRect.Size;
+            PlethRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
+            PlethRect.Size = SourcesRect.Size;
 
-            Rectangle BothRect = new Rectangle();
-            BothRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
-            BothRect.Size = EKGRect.Size;
-
-            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), EKGRect);
+            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), SourcesRect);
             // Font size is 1% of height in points. On very short windows this truncates to 0.
-            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), SourcesRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
-            if ((int)globalPreferences.PulseSourceCode == (int)PulseSource.EKG)
+            if (globalPreferences.PulseSourceCode == PulseSource.EKG)
             {
-                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), EKGRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             if (globalPreferences.PulseSourceCode == PulseSource.Pleth)
             {
-                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             // Plot SpO2
@@ -1455,42 +1452,42 @@ namespace PatientMonitor
                 buffer.Graphics.FillEllipse(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGHeartBeatSymbol);
             }
 
+            Rectangle SourcesRect = new Rectangle();
+            SourcesRect.Location = PulseSourcesRectangle.Location;
+            SourcesRect.Width = PulseSourcesRectangle.Width / 3;
+            SourcesRect.Height = PulseSourcesRectangle.Height;
+
             Rectangle EKGRect = new Rectangle();
-            EKGRect.Location = PulseSourcesRectangle.Location;
-            EKGRect.Width = PulseSourcesRectangle.Width / 3;
-            EKGRect.Height = PulseSourcesRectangle.Height;
+            EKGRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width / 3, PulseSourcesRectangle.Location.Y);
+            EKGRect.Size = SourcesRect.Size;
 
             Rectangle PlethRect = new Rectangle();
-            PlethRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width / 3, PulseSourcesRectangle.Location.Y);
-            PlethRect.Size = EKGRect.Size;
+            PlethRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
+            PlethRect.Size = SourcesRect.Size;
 
-            Rectangle BothRect = new Rectangle();
-            BothRect.Location = new Point(PulseSourcesRectangle.Location.X + PulseSourcesRectangle.Width * 2 / 3, PulseSourcesRectangle.Location.Y);
-            BothRect.Size = EKGRect.Size;
+            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), SourcesRect);
+            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), SourcesRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
-            buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(Color.Red)), EKGRect);
-            TextRenderer.DrawText(buffer.Graphics, "Sources:", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
-
-            if ((int)globalPreferences.PulseSourceCode == (int)PulseSource.EKG)
+            if (globalPreferences.PulseSourceCode == PulseSource.EKG)
             {
-                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), EKGRect, Color.Black, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), PlethRect);
-                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor)), EKGRect);
+                TextRenderer.DrawText(buffer.Graphics, "EKG", FrameResource(new Font("Arial", (int)(0.01 * height))), EKGRect, mEKG.GraphProperties[(int)EKGChannel.EKG].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             if (globalPreferences.PulseSourceCode == PulseSource.Pleth)
             {
-                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), BothRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.FillRectangle(FrameResource(new SolidBrush(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height), FontStyle.Bold)), PlethRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
-                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), BothRect);
-                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), BothRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                buffer.Graphics.DrawRectangle(FrameResource(new Pen(mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor)), PlethRect);
+                TextRenderer.DrawText(buffer.Graphics, "Pleth", FrameResource(new Font("Arial", (int)(0.01 * height))), PlethRect, mPulseoximeter.GraphProperties[(int)PulseoximeterChannel.Plethysmograph].GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             // Plot SpO2
