@@ -112,7 +112,7 @@ namespace PatientMonitor
             iHeight = DisplayRectangle.Height;
 
             // Font height is 3% of the client height, e.g. 12 for a 400 px tall dialog.
-            Font Verdana = new Font("Arial", (Int32)(0.03 * iHeight), FontStyle.Bold);          // Font to be used in buttons
+            Font DialogFont = new Font("Arial", (Int32)(0.03 * iHeight), FontStyle.Bold);          // Font of every label and box
 
             #region Exit
             ExitButton.Location = new System.Drawing.Point((Int32)(0.01 * iWidth), (Int32)(0.01 * iHeight));
@@ -130,7 +130,7 @@ namespace PatientMonitor
             #region Bed
             BedLabel.Location = new System.Drawing.Point((Int32)(0.12 * iWidth), (Int32)(0.05 * iHeight));
             BedLabel.AutoSize = true;
-            BedLabel.Font = Verdana;
+            BedLabel.Font = DialogFont;
             BedLabel.Text = "Bed: ";
             Controls.Add(BedLabel);
 
@@ -138,7 +138,7 @@ namespace PatientMonitor
             // to 96%.
             BedTextBox.Location = new System.Drawing.Point((Int32)(0.5 * iWidth), (Int32)(0.05 * iHeight));
             BedTextBox.Size = new System.Drawing.Size((Int32)(0.46 * iWidth), (Int32)(0.08 * iHeight));
-            BedTextBox.Font = Verdana;
+            BedTextBox.Font = DialogFont;
             // A null Bed shows as an empty box.
             BedTextBox.Text = DescriptionDialogReturn.Bed;
             Controls.Add(BedTextBox);
@@ -147,13 +147,13 @@ namespace PatientMonitor
             #region Name
             NameLabel.Location = new System.Drawing.Point((Int32)(0.12 * iWidth), (Int32)(0.2 * iHeight));
             NameLabel.AutoSize = true;
-            NameLabel.Font = Verdana;
+            NameLabel.Font = DialogFont;
             NameLabel.Text = "Name: ";
             Controls.Add(NameLabel);
 
             NameTextBox.Location = new System.Drawing.Point((Int32)(0.5 * iWidth), (Int32)(0.2 * iHeight));
             NameTextBox.Size = new System.Drawing.Size((Int32)(0.46 * iWidth), (Int32)(0.08 * iHeight));
-            NameTextBox.Font = Verdana;
+            NameTextBox.Font = DialogFont;
             NameTextBox.Text = DescriptionDialogReturn.Name;
             Controls.Add(NameTextBox);
             #endregion
@@ -162,12 +162,12 @@ namespace PatientMonitor
             AgeLabel.Location = new System.Drawing.Point((Int32)(0.12 * iWidth), (Int32)(0.35 * iHeight));
             AgeLabel.AutoSize = true;
             AgeLabel.Text = "Age: ";
-            AgeLabel.Font = Verdana;
+            AgeLabel.Font = DialogFont;
             Controls.Add(AgeLabel);
 
             AgeTextBox.Location = new System.Drawing.Point((Int32)(0.5 * iWidth), (Int32)(0.35 * iHeight));
             AgeTextBox.Size = new System.Drawing.Size((Int32)(0.46 * iWidth), (Int32)(0.08 * iHeight));
-            AgeTextBox.Font = Verdana;
+            AgeTextBox.Font = DialogFont;
             // An age of 0 is shown as "0".
             AgeTextBox.Text = DescriptionDialogReturn.Age.ToString();
             Controls.Add(AgeTextBox);
@@ -177,12 +177,12 @@ namespace PatientMonitor
             DiagnosisLabel.Location = new System.Drawing.Point((Int32)(0.12 * iWidth), (Int32)(0.5 * iHeight));
             DiagnosisLabel.AutoSize = true;
             DiagnosisLabel.Text = "Diagnosis: ";
-            DiagnosisLabel.Font = Verdana;
+            DiagnosisLabel.Font = DialogFont;
             Controls.Add(DiagnosisLabel);
 
             DiagnosisTextBox.Location = new System.Drawing.Point((Int32)(0.5 * iWidth), (Int32)(0.5 * iHeight));
             DiagnosisTextBox.Size = new System.Drawing.Size((Int32)(0.46 * iWidth), (Int32)(0.08 * iHeight));
-            DiagnosisTextBox.Font = Verdana;
+            DiagnosisTextBox.Font = DialogFont;
             DiagnosisTextBox.Text = DescriptionDialogReturn.Diagnosis;
             Controls.Add(DiagnosisTextBox);
             #endregion
@@ -191,13 +191,13 @@ namespace PatientMonitor
             NotesLabel.Location = new System.Drawing.Point((Int32)(0.12 * iWidth), (Int32)(0.65 * iHeight));
             NotesLabel.AutoSize = true;
             NotesLabel.Text = "Notes: ";
-            NotesLabel.Font = Verdana;
+            NotesLabel.Font = DialogFont;
             Controls.Add(NotesLabel);
 
             NotesTextBox.Location = new System.Drawing.Point((Int32)(0.5 * iWidth), (Int32)(0.65 * iHeight));
             // At 30% of the height, the notes box ends at 95%.
             NotesTextBox.Size = new System.Drawing.Size((Int32)(0.46 * iWidth), (Int32)(0.3 * iHeight));
-            NotesTextBox.Font = Verdana;
+            NotesTextBox.Font = DialogFont;
             NotesTextBox.Text = DescriptionDialogReturn.Notes;
             Controls.Add(NotesTextBox);
             #endregion

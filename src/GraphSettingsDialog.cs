@@ -43,7 +43,7 @@ namespace PatientMonitor
 		private CheckBox GridlinesCheckbox = new CheckBox();
 		private CheckBox AutoMinValueCheckbox = new CheckBox();
 		private HScrollBar MinValueScrollbar = new HScrollBar();
-		private CheckBox AutoMaxValueChekcbox = new CheckBox();
+		private CheckBox AutoMaxValueCheckbox = new CheckBox();
 		private HScrollBar MaxValueScrollbar = new HScrollBar();
 
 		private IContainer components = null;
@@ -234,12 +234,12 @@ namespace PatientMonitor
 		}
 
 		// auto max value checkbox change
-		private void AutoMaxValueChekcbox_CheckedChanged(object sender, EventArgs e)
+		private void AutoMaxValueCheckbox_CheckedChanged(object sender, EventArgs e)
 		{
 			// The checkbox means "Auto", so a manual maximum is its inverse. The scrollbar is only
 			// usable in manual mode, and that also switches the min/max clash check in the other
 			// handler on or off.
-			GraphDialogReturn.GraphProperties.ManualMaximum = !AutoMaxValueChekcbox.Checked;
+			GraphDialogReturn.GraphProperties.ManualMaximum = !AutoMaxValueCheckbox.Checked;
 			MaxValueScrollbar.Enabled = GraphDialogReturn.GraphProperties.ManualMaximum;
 		}
 
@@ -576,12 +576,12 @@ namespace PatientMonitor
 			this.MaxValueScrollbar.Enabled = GraphDialogReturn.GraphProperties.ManualMaximum;
 			this.Controls.Add(MaxValueScrollbar);
 			this.MaxValueScrollbar.ValueChanged += new EventHandler(this.MaxValueScrollbar_ValueChanged);
-			this.AutoMaxValueChekcbox.Location = new Point((int)(0.88 * DialogWidth), (int)(0.75 * DialogHeight) );
-			this.AutoMaxValueChekcbox.Checked = !GraphDialogReturn.GraphProperties.ManualMaximum;
-			this.AutoMaxValueChekcbox.Text = "Auto";
-			this.AutoMaxValueChekcbox.Font = new Font("Arial", (int)(0.02 * DialogHeight), FontStyle.Bold);
-			this.Controls.Add(AutoMaxValueChekcbox);
-			this.AutoMaxValueChekcbox.CheckedChanged += new EventHandler(this.AutoMaxValueChekcbox_CheckedChanged);
+			this.AutoMaxValueCheckbox.Location = new Point((int)(0.88 * DialogWidth), (int)(0.75 * DialogHeight) );
+			this.AutoMaxValueCheckbox.Checked = !GraphDialogReturn.GraphProperties.ManualMaximum;
+			this.AutoMaxValueCheckbox.Text = "Auto";
+			this.AutoMaxValueCheckbox.Font = new Font("Arial", (int)(0.02 * DialogHeight), FontStyle.Bold);
+			this.Controls.Add(AutoMaxValueCheckbox);
+			this.AutoMaxValueCheckbox.CheckedChanged += new EventHandler(this.AutoMaxValueCheckbox_CheckedChanged);
 
 		}
 
@@ -609,7 +609,7 @@ namespace PatientMonitor
 			this.Controls.Add(AutoMinValueCheckbox);
 			this.Controls.Add(MaxValueLabel);
 			this.Controls.Add(MaxValueScrollbar);
-			this.Controls.Add(AutoMaxValueChekcbox);
+			this.Controls.Add(AutoMaxValueCheckbox);
 		}
 
 		private void RemoveSettingsControls()
@@ -631,7 +631,7 @@ namespace PatientMonitor
 			this.Controls.Remove(AutoMinValueCheckbox);
 			this.Controls.Remove(MaxValueLabel);
 			this.Controls.Remove(MaxValueScrollbar);
-			this.Controls.Remove(AutoMaxValueChekcbox);
+			this.Controls.Remove(AutoMaxValueCheckbox);
 		}
 
 		private void DrawBorder()

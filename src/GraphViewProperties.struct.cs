@@ -132,15 +132,14 @@ namespace PatientMonitor
         /// A struct constructor must assign every field, so any new field needs an assignment here
         /// as well.
         /// </summary>
-        public GraphViewProperties(Double _IntervalLength, Double _Resoultion, Boolean _FillGraph, 
+        public GraphViewProperties(Double _IntervalLength, Double _Resolution, Boolean _FillGraph, 
                                    Color _GraphColor, Color _BackgroundColor, Boolean _Gridlines, 
                                    Double _Minimum, Double _Maximum,
                                    Boolean _MinimumManual, Boolean _MaximumManual,
                                    Boolean _Paused, DateTime _PauseTime)
         {
             dIntervalLength = _IntervalLength;
-            // The parameter name is used as it stands; it sets Resolution.
-            dResolution = _Resoultion;
+            dResolution = _Resolution;
             bFillGraph = _FillGraph;
             cGraphColor = _GraphColor;
             cBackgroundColor = _BackgroundColor;

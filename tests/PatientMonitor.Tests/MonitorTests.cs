@@ -214,7 +214,7 @@ namespace PatientMonitor.Tests
                 Get<CheckBox>(dialog, "FillGraphCheckbox").Checked = true;
                 Get<CheckBox>(dialog, "GridlinesCheckbox").Checked = true;
                 Get<CheckBox>(dialog, "AutoMinValueCheckbox").Checked = false;
-                Get<CheckBox>(dialog, "AutoMaxValueChekcbox").Checked = false;
+                Get<CheckBox>(dialog, "AutoMaxValueCheckbox").Checked = false;
                 Get<HScrollBar>(dialog, "MaxValueScrollbar").Value = 500;
                 Get<HScrollBar>(dialog, "MinValueScrollbar").Value = 700;
 
