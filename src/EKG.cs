@@ -145,8 +145,7 @@ namespace PatientMonitor
                     
                 // Blocks until a newline arrives, or until ReadTimeout, which is infinite by
                 // default.
-                string read =  sp.ReadLine();
-                String line = read;
+                string line = sp.ReadLine();
 
                 string[] subvalues = line.Split(new char[] { ';' });
                 int value = lastRead;
@@ -211,7 +210,7 @@ namespace PatientMonitor
 
                 // Gives one spike of 100 every 1000 / SamplingTime = 10 samples, roughly one beat
                 // per second.
-                Int32 value = (i % (Int32)(1000/SamplingTime) == 0) ? 100 : 0;
+                Int32 value = (i % (1000 / SamplingTime) == 0) ? 100 : 0;
                 DataPoint point = new DataPoint(value);
                 History[0].Add(point);
 
@@ -264,9 +263,7 @@ namespace PatientMonitor
                 // Setting this back to true re-arms the no-data event.
                 ChannelHasData[channel] = true;
 
-                DataPoint readingpoint = History[channel][History[channel].Count - 1];
-                Double readingvalue = (Double)readingpoint.Value;
-                return readingvalue;
+                return History[channel][History[channel].Count - 1].Value;
             }
 
 
@@ -279,10 +276,10 @@ namespace PatientMonitor
             if (count > 4)
             {
                 // Last 4 beats are sampled
-                pulse = Convert.ToDouble(6000) / (History[1][count - 1].Value - History[1][count - 2].Value);
-                pulse += Convert.ToDouble(24000) / (History[1][count - 1].Value - History[1][count - 3].Value);
-                pulse += Convert.ToDouble(54000) / (History[1][count - 1].Value - History[1][count - 4].Value);
-                pulse += Convert.ToDouble(96000) / (History[1][count - 1].Value - History[1][count - 5].Value);
+                pulse = 6000 / (History[1][count - 1].Value - History[1][count - 2].Value);
+                pulse += 24000 / (History[1][count - 1].Value - History[1][count - 3].Value);
+                pulse += 54000 / (History[1][count - 1].Value - History[1][count - 4].Value);
+                pulse += 96000 / (History[1][count - 1].Value - History[1][count - 5].Value);
 
                 // Truncated, not rounded.
                 value = (Int32)pulse;

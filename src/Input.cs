@@ -331,11 +331,8 @@ namespace PatientMonitor
             }
 
             List<DataPoint> history = new List<DataPoint>();
-            // The walk starts at the newest reading; an empty history yields an empty list.
-            int i = 0;
-
-            //Get index of the newest datapoint
-            i = History[channel].Count - 1;
+            //Get index of the newest datapoint; an empty history yields an empty list.
+            int i = History[channel].Count - 1;
 
             //Correct the given timestamp "now" to match a whole resolution value
             DateTime t = now.AddMilliseconds(resolution - ((now - DateTime.MinValue).TotalMilliseconds % resolution) + 1);

@@ -33,7 +33,6 @@ namespace PatientMonitor
 
         protected override void SimulateData()
         {
-            int counter = 0;
             while (Thread.CurrentThread.ThreadState != ThreadState.AbortRequested)
             {
                 for (int i = 0; i < iDataChannels; i++)
@@ -65,7 +64,6 @@ namespace PatientMonitor
                 // Both channels are sampled once per SamplingTime. The loop ends only when an
                 // abort is requested on this thread.
                 Thread.Sleep(SamplingTime);
-                counter++;
             }
         }
     }

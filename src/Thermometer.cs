@@ -56,7 +56,6 @@ namespace PatientMonitor {
 
         protected override void SimulateData()
         {
-            int i = 0;
             // Loops until an abort is requested on this thread.
             while (Thread.CurrentThread.ThreadState != System.Threading.ThreadState.AbortRequested)
             {
@@ -68,8 +67,6 @@ namespace PatientMonitor {
                 // At 1000 ms this gives 3600 samples per hour, matching the capacity set in the
                 // constructor.
                 Thread.Sleep(SamplingTime);
-                i++;
-
             }
         }
         #endregion
