@@ -1622,7 +1622,7 @@ namespace PatientMonitor
             // Drawing is clipped to this graph's rectangle so the wrap segments and labels cannot
             // spill into neighbouring panels. The clip is reset to the whole form at the end.
             buffer.Graphics.Clip = FrameResource(new System.Drawing.Region(GraphArea));
-            GraphViewProperties GraphProperties1 = input.GraphProperties[channel];
+            GraphViewProperties Properties = input.GraphProperties[channel];
 
             int top = GraphArea.Y;
             // The right edge of the plot stops short of the button strip.
@@ -1633,19 +1633,19 @@ namespace PatientMonitor
             // This is the pixel row for value 0, measured down from the top using
             // Maximum/(Maximum-Minimum). Example: Max 100, Min -50 and height 150 give top+100. If
             // Maximum equals Minimum the divisor is zero.
-            int zeroLine = top + (int)(GraphProperties1.Maximum * GraphArea.Height / (GraphProperties1.Maximum - GraphProperties1.Minimum));
+            int zeroLine = top + (int)(Properties.Maximum * GraphArea.Height / (Properties.Maximum - Properties.Minimum));
             // When 0 lies outside the visible range, fills are anchored to the nearer edge: the
             // top if everything is negative, otherwise the bottom.
-            int zero = (zeroLine >= top && zeroLine <= bottom) ? zeroLine : ((GraphProperties1.Maximum < 0) ? top : bottom);
+            int zero = (zeroLine >= top && zeroLine <= bottom) ? zeroLine : ((Properties.Maximum < 0) ? top : bottom);
             Brush GraphBackgroundBrush;
 
-            if (GraphProperties1.Gridlines == true)
+            if (Properties.Gridlines == true)
             {
-                GraphBackgroundBrush = FrameResource(new HatchBrush(HatchStyle.Cross, Color.LightGray, GraphProperties1.BackgroundColor));
+                GraphBackgroundBrush = FrameResource(new HatchBrush(HatchStyle.Cross, Color.LightGray, Properties.BackgroundColor));
             }
             else
             {
-                GraphBackgroundBrush = FrameResource(new SolidBrush(GraphProperties1.BackgroundColor));
+                GraphBackgroundBrush = FrameResource(new SolidBrush(Properties.BackgroundColor));
             }
 
             buffer.Graphics.FillRectangle(GraphBackgroundBrush, new Rectangle(left, top, GraphArea.Width - (int)(0.5 * GraphArea.Height), GraphArea.Height));
@@ -1654,18 +1654,18 @@ namespace PatientMonitor
 
             // While paused, history is fetched only up to the moment of pausing, so the trace
             // freezes.
-            if (GraphProperties1.Paused == true) before = GraphProperties1.PauseTime;
+            if (Properties.Paused == true) before = Properties.PauseTime;
 
-            List<DataPoint> history1 = input.GetHistory(channel, before);
+            List<DataPoint> history = input.GetHistory(channel, before);
 
             // Four samples are the least this plot needs. With fewer, the text "Waiting for
             // data..." is shown.
-            if (history1 != null && history1.Count > 3)
+            if (history != null && history.Count > 3)
             {
-                int n = history1.Count;
+                int n = history.Count;
                 // The array has six spare slots beyond n. They hold the fill anchors at each end
                 // plus up to four extra points added at the one wrap boundary.
-                Point[] points1 = new Point[n + 6];
+                Point[] points = new Point[n + 6];
 
                 // The epoch (tick 0) is the reference, so every channel's sweep position follows
                 // the wall clock rather than the first sample.
@@ -1673,41 +1673,41 @@ namespace PatientMonitor
                 int lastX = 0, firstX = 0;
                 int lowestPoint = 0;
                 int boundaryPoint = 0;
-                double range1 = GraphProperties1.Maximum - GraphProperties1.Minimum;
-                range1 *= 1.10;
+                double range = Properties.Maximum - Properties.Minimum;
+                range *= 1.10;
 
-                double tmpGraphProperties1Minimum = double.MaxValue;
-                double tmpGraphProperties1Maximum = double.MinValue;
+                double historyMinimum = double.MaxValue;
+                double historyMaximum = double.MinValue;
 
                 // History is walked newest-first (i = n-1 down to 0), so the output index
                 // n-i+lowestPoint grows as samples get older.
                 for (int i = (n - 1); i >= 0; i--)
                 {
-                    if (history1[i].Value < tmpGraphProperties1Minimum) tmpGraphProperties1Minimum = history1[i].Value;
+                    if (history[i].Value < historyMinimum) historyMinimum = history[i].Value;
 
-                    if (history1[i].Value > tmpGraphProperties1Maximum) tmpGraphProperties1Maximum = history1[i].Value;
+                    if (history[i].Value > historyMaximum) historyMaximum = history[i].Value;
 
                     // X is the timestamp's position inside a repeating window of IntervalLength
                     // ms, so the trace wraps like a sweep display. Example: IntervalLength 5000, a
                     // point at 12300 ms past the epoch gives 2300/5000 = 0.46 of the plot width.
                     // The plot width excludes the right strip, which is half the graph height wide
                     // and holds the buttons.
-                    int x = left + (int)((history1[i].Timestamp - t).TotalMilliseconds % GraphProperties1.IntervalLength / GraphProperties1.IntervalLength * (GraphArea.Width - 0.5 * GraphArea.Height));
+                    int x = left + (int)((history[i].Timestamp - t).TotalMilliseconds % Properties.IntervalLength / Properties.IntervalLength * (GraphArea.Width - 0.5 * GraphArea.Height));
                     // Y is scaled against 110% of the Minimum..Maximum span, which leaves headroom
-                    // above the trace. Example: Min 0, Max 100 and height 200 make range1 110, so
+                    // above the trace. Example: Min 0, Max 100 and height 200 make range 110, so
                     // a value of 55 lands 100 px above the bottom.
-                    int y = bottom - (int)((history1[i].Value - GraphProperties1.Minimum) / range1 * GraphArea.Height);
+                    int y = bottom - (int)((history[i].Value - Properties.Minimum) / range * GraphArea.Height);
 
                     if (i == (n - 1))
                     {
                         firstX = x;
 
-                        if (GraphProperties1.FillGraph == true)
+                        if (Properties.FillGraph == true)
                         {
-                            points1[0].X = x;
-                            points1[0].Y = zero;
-                            points1[n + 5].X = x;
-                            points1[n + 5].Y = zero;
+                            points[0].X = x;
+                            points[0].Y = zero;
+                            points[n + 5].X = x;
+                            points[n + 5].Y = zero;
                         }
                         else
                         {
@@ -1726,46 +1726,46 @@ namespace PatientMonitor
                         // The segment is continued to the right edge at the crossing height, then
                         // restarted from the left edge, so the curve does not draw a line across
                         // the plot.
-                        points1[n - i + lowestPoint].X = right;
-                        points1[n - i + lowestPoint].Y = y;
+                        points[n - i + lowestPoint].X = right;
+                        points[n - i + lowestPoint].Y = y;
                         lowestPoint++;
                         // boundaryPoint marks where the older segment begins. The unfilled branch
                         // below splits the drawing into two curves at this index.
                         boundaryPoint = n - i + lowestPoint;
 
-                        if (GraphProperties1.FillGraph == true)
+                        if (Properties.FillGraph == true)
                         {
                             // For filled graphs the fill is closed down to the zero row at the
                             // right edge and reopened from the zero row at the left edge, so the
                             // wrap does not create a diagonal fill.
-                            points1[n - i + lowestPoint].X = right;
-                            points1[n - i + lowestPoint].Y = zero;
+                            points[n - i + lowestPoint].X = right;
+                            points[n - i + lowestPoint].Y = zero;
                             lowestPoint++;
-                            points1[n - i + lowestPoint].X = left;
-                            points1[n - i + lowestPoint].Y = zero;
+                            points[n - i + lowestPoint].X = left;
+                            points[n - i + lowestPoint].Y = zero;
                             lowestPoint++;
                         }
 
-                        points1[n - i + lowestPoint].X = left;
-                        points1[n - i + lowestPoint].Y = y;
+                        points[n - i + lowestPoint].X = left;
+                        points[n - i + lowestPoint].Y = y;
                         lowestPoint++;
                     }
 
-                    points1[n - i + lowestPoint].X = x;
-                    points1[n - i + lowestPoint].Y = y;
+                    points[n - i + lowestPoint].X = x;
+                    points[n - i + lowestPoint].Y = y;
 
                     lastX = x;
                 }
 
-                if (GraphProperties1.FillGraph == true)
+                if (Properties.FillGraph == true)
                 {
                     // If the closing anchor sits more than 5 px from the oldest point, it is
                     // pulled over to that point's X. This keeps the fill from closing along a long
                     // straight edge.
-                    if (points1[n + 5].X - points1[n + 4].X > 5) // The distance between the last two points must not be too high in order that not to connect the given points with a straight line
+                    if (points[n + 5].X - points[n + 4].X > 5) // The distance between the last two points must not be too high in order that not to connect the given points with a straight line
                     {
-                        points1[n + 5].X = points1[n + 4].X;
-                        firstX = points1[n + 4].X;
+                        points[n + 5].X = points[n + 4].X;
+                        firstX = points[n + 4].X;
                     }
 
                     // If there was no wrap, lowestPoint is still 0 and slots n+1..n+5 are unused.
@@ -1775,39 +1775,39 @@ namespace PatientMonitor
                     {
                         for (int i = (n + 5); i > n; i--)
                         {
-                            points1[i].X = points1[n].X;
-                            points1[i].Y = zero;
+                            points[i].X = points[n].X;
+                            points[i].Y = zero;
                         }
 
-                        firstX = points1[n].X;
+                        firstX = points[n].X;
                     }
 
                     // Tension 0 makes the curve a polygon, so the fill follows the samples
                     // exactly.
-                    buffer.Graphics.FillClosedCurve(FrameResource(new SolidBrush(GraphProperties1.GraphColor)), points1, FillMode.Alternate, 0f);
+                    buffer.Graphics.FillClosedCurve(FrameResource(new SolidBrush(Properties.GraphColor)), points, FillMode.Alternate, 0f);
                 }
                 else
                 {
                     // The red cursor marks the slot at n-1.
-                    firstX = points1[n - 1].X;
+                    firstX = points[n - 1].X;
 
                     Point[] pointsA = new Point[n - boundaryPoint];
                     Point[] pointsB = new Point[boundaryPoint];
 
                     for (int i = boundaryPoint; i < n; i++)
                     {
-                        pointsA[i - boundaryPoint] = points1[i];
+                        pointsA[i - boundaryPoint] = points[i];
                     }
 
                     for (int i = 0; i < boundaryPoint; i++)
                     {
-                        pointsB[i] = points1[i];
+                        pointsB[i] = points[i];
                     }
 
                     // A curve needs at least two points, so each segment is drawn only when it has
                     // more than one point.
-                    if ((n - boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(GraphProperties1.GraphColor, 2)), pointsA, 0);
-                    if ((boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(GraphProperties1.GraphColor, 2)), pointsB, 0);
+                    if ((n - boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(Properties.GraphColor, 2)), pointsA, 0);
+                    if ((boundaryPoint) > 1) buffer.Graphics.DrawCurve(FrameResource(new Pen(Properties.GraphColor, 2)), pointsB, 0);
                 }
 
                 if (zeroLine >= top && zeroLine <= bottom)
@@ -1820,10 +1820,10 @@ namespace PatientMonitor
                 // sits 10% of the height above the zero row. The Minimum check below does the
                 // same.
                 if (Math.Abs(zeroLine - (int)(0.1 * GraphArea.Height) - top) > (int)(0.1 * GraphArea.Height))
-                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Maximum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, top), Color.White);
+                    TextRenderer.DrawText(buffer.Graphics, Properties.Maximum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, top), Color.White);
 
                 if (Math.Abs(bottom - (zeroLine - (int)(0.1 * GraphArea.Height))) > (int)(0.1 * GraphArea.Height))
-                    TextRenderer.DrawText(buffer.Graphics, GraphProperties1.Minimum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, bottom - (int)(0.1 * GraphArea.Height)), Color.White);
+                    TextRenderer.DrawText(buffer.Graphics, Properties.Minimum.ToString("F1"), FrameResource(new Font("Arial", (int)(0.08 * GraphArea.Height))), new Point(left, bottom - (int)(0.1 * GraphArea.Height)), Color.White);
 
                 // This red vertical line is the sweep cursor.
                 buffer.Graphics.DrawLine(FrameResource(new Pen(Color.Red, 2)), firstX, top, firstX, bottom);
@@ -1831,12 +1831,12 @@ namespace PatientMonitor
                 // Unless the user fixed the scale, the auto-scale only widens: Minimum and Maximum
                 // grow to take in the extremes seen, and never shrink back. The write goes through
                 // input.GraphProperties, so later frames see the new range.
-                if (GraphProperties1.ManualMinimum == false) input.GraphProperties[channel].Minimum = tmpGraphProperties1Minimum < GraphProperties1.Minimum ? tmpGraphProperties1Minimum : GraphProperties1.Minimum;
-                if (GraphProperties1.ManualMaximum == false) input.GraphProperties[channel].Maximum = tmpGraphProperties1Maximum > GraphProperties1.Maximum ? tmpGraphProperties1Maximum : GraphProperties1.Maximum;
+                if (Properties.ManualMinimum == false) input.GraphProperties[channel].Minimum = historyMinimum < Properties.Minimum ? historyMinimum : Properties.Minimum;
+                if (Properties.ManualMaximum == false) input.GraphProperties[channel].Maximum = historyMaximum > Properties.Maximum ? historyMaximum : Properties.Maximum;
             }
             else
             {
-                TextRenderer.DrawText(buffer.Graphics, "Waiting for data...", FrameResource(new Font("Arial", (int)(0.1 * GraphArea.Height))), GraphArea, GraphProperties1.GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(buffer.Graphics, "Waiting for data...", FrameResource(new Font("Arial", (int)(0.1 * GraphArea.Height))), GraphArea, Properties.GraphColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
 
             Rectangle PlayButton = new Rectangle((int)(GraphArea.X + GraphArea.Width - 0.45 * GraphArea.Height), (int)(GraphArea.Y + 0.07 * GraphArea.Height), (int)(0.4 * GraphArea.Height), (int)(0.4 * GraphArea.Height));
@@ -1844,7 +1844,7 @@ namespace PatientMonitor
 
             // The images are loaded from disk on every repaint of every graph, and disposed with
             // the frame. A missing file throws here, on the timer thread.
-            Image pauseButtonImage = FrameResource(GraphProperties1.Paused == true ? System.Drawing.Image.FromFile("obj/images/pause_active.png") : Image.FromFile("obj/images/pause_inactive.png"));
+            Image pauseButtonImage = FrameResource(Properties.Paused == true ? System.Drawing.Image.FromFile("obj/images/pause_active.png") : Image.FromFile("obj/images/pause_inactive.png"));
 
             buffer.Graphics.DrawImage(pauseButtonImage, PlayButton);
             buffer.Graphics.DrawImage(FrameResource(System.Drawing.Image.FromFile("obj/images/tape.png")), TapeButton);
