@@ -21,8 +21,8 @@ namespace PatientMonitor
         /// <summary>
         /// Starts at 101 so the first compared SpO2 value, at most 100, always replaces it.
         /// </summary>
-        private DataPoint Sp02Min = new DataPoint(101);
-        private DataPoint Sp02Max = new DataPoint();
+        private DataPoint SpO2Min = new DataPoint(101);
+        private DataPoint SpO2Max = new DataPoint();
 
         public Pulseoximeter()
         {
@@ -142,15 +142,15 @@ namespace PatientMonitor
                     }
 
                     // The first value of 95 counts towards the minimum and maximum too.
-                    if (newSPO2 > Sp02Max.Value)
+                    if (newSPO2 > SpO2Max.Value)
                     {
-                        Sp02Max.Value = newSPO2;
-                        Sp02Max.Timestamp = DateTime.Now;
+                        SpO2Max.Value = newSPO2;
+                        SpO2Max.Timestamp = DateTime.Now;
                     }
-                    if (newSPO2 < Sp02Min.Value)
+                    if (newSPO2 < SpO2Min.Value)
                     {
-                        Sp02Min.Value = newSPO2;
-                        Sp02Min.Timestamp = DateTime.Now;
+                        SpO2Min.Value = newSPO2;
+                        SpO2Min.Timestamp = DateTime.Now;
                     }
 
                     History[(int)PulseoximeterChannel.Saturation].Add(new DataPoint(newSPO2));
@@ -164,12 +164,12 @@ namespace PatientMonitor
 
         public DataPoint GetMinSpO2()
         {
-            return Sp02Min;
+            return SpO2Min;
         }
 
         public DataPoint GetMaxSpO2()
         {
-            return Sp02Max;
+            return SpO2Max;
         }
 
         /// <summary>
